@@ -16,6 +16,22 @@ namespace VelreVo {
 		}
 		
 		/// <summary>
+		///  Animation resources.
+		/// </summary>
+		public class Animation {
+			
+			// aapt resource value: 0x7f0a0000
+			public const int add_element = 2131361792;
+			
+			static Animation() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Animation() {
+			}
+		}
+		
+		/// <summary>
 		///  Animator resources.
 		/// </summary>
 		public class Animator {
@@ -85,8 +101,17 @@ namespace VelreVo {
 		/// </summary>
 		public class Drawable {
 			
+			// aapt resource value: 0x7f020015
+			public const int action_settings = 2130837525;
+			
+			// aapt resource value: 0x7f020016
+			public const int background = 2130837526;
+			
 			// aapt resource value: 0x7f020000
 			public const int booking_icon = 2130837504;
+			
+			// aapt resource value: 0x7f020017
+			public const int button_background = 2130837527;
 			
 			// aapt resource value: 0x7f020001
 			public const int button_shape_normal = 2130837505;
@@ -94,14 +119,26 @@ namespace VelreVo {
 			// aapt resource value: 0x7f020002
 			public const int button_shape_pressed = 2130837506;
 			
+			// aapt resource value: 0x7f020018
+			public const int cal = 2130837528;
+			
 			// aapt resource value: 0x7f020003
 			public const int calendar_icon = 2130837507;
 			
 			// aapt resource value: 0x7f020004
 			public const int check = 2130837508;
 			
+			// aapt resource value: 0x7f020019
+			public const int checkbox_empty = 2130837529;
+			
+			// aapt resource value: 0x7f02001a
+			public const int checkbox_full = 2130837530;
+			
 			// aapt resource value: 0x7f020005
 			public const int clock_icon = 2130837509;
+			
+			// aapt resource value: 0x7f02001b
+			public const int clocks = 2130837531;
 			
 			// aapt resource value: 0x7f020006
 			public const int default_button_style = 2130837510;
@@ -114,6 +151,15 @@ namespace VelreVo {
 			
 			// aapt resource value: 0x7f020009
 			public const int header_bg = 2130837513;
+			
+			// aapt resource value: 0x7f02001c
+			public const int ic_menu_logon = 2130837532;
+			
+			// aapt resource value: 0x7f02001d
+			public const int ic_next = 2130837533;
+			
+			// aapt resource value: 0x7f02001e
+			public const int ic_previous = 2130837534;
 			
 			// aapt resource value: 0x7f02000a
 			public const int Icon = 2130837514;
@@ -133,8 +179,17 @@ namespace VelreVo {
 			// aapt resource value: 0x7f02000f
 			public const int navigate_right = 2130837519;
 			
+			// aapt resource value: 0x7f02001f
+			public const int next = 2130837535;
+			
+			// aapt resource value: 0x7f020020
+			public const int prev = 2130837536;
+			
 			// aapt resource value: 0x7f020010
 			public const int refresh = 2130837520;
+			
+			// aapt resource value: 0x7f020021
+			public const int request = 2130837537;
 			
 			// aapt resource value: 0x7f020011
 			public const int signin_icon = 2130837521;
@@ -142,11 +197,29 @@ namespace VelreVo {
 			// aapt resource value: 0x7f020012
 			public const int signoff_icon = 2130837522;
 			
+			// aapt resource value: 0x7f020022
+			public const int timekeeping_check_in_large = 2130837538;
+			
+			// aapt resource value: 0x7f020023
+			public const int timekeeping_check_out_large = 2130837539;
+			
+			// aapt resource value: 0x7f020024
+			public const int timekeeping_events_large = 2130837540;
+			
+			// aapt resource value: 0x7f020025
+			public const int timekeeping_hour_large = 2130837541;
+			
 			// aapt resource value: 0x7f020013
 			public const int tt_logo = 2130837523;
 			
+			// aapt resource value: 0x7f020026
+			public const int TTIcon_navarrow = 2130837542;
+			
 			// aapt resource value: 0x7f020014
 			public const int uncheck = 2130837524;
+			
+			// aapt resource value: 0x7f020027
+			public const int walk1 = 2130837543;
 			
 			static Drawable() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -206,6 +279,21 @@ namespace VelreVo {
 			// aapt resource value: 0x7f090013
 			public const int PromptBarField = 2131296275;
 			
+			// aapt resource value: 0x7f09002e
+			public const int TTCellViewAccessory = 2131296302;
+			
+			// aapt resource value: 0x7f09002f
+			public const int TTCellViewIcon = 2131296303;
+			
+			// aapt resource value: 0x7f090030
+			public const int TTCellViewTitle = 2131296304;
+			
+			// aapt resource value: 0x7f090031
+			public const int TTCellViewValue = 2131296305;
+			
+			// aapt resource value: 0x7f090032
+			public const int TTPartCheckBoxPicker = 2131296306;
+			
 			// aapt resource value: 0x7f090010
 			public const int TimeLabel = 2131296272;
 			
@@ -224,8 +312,35 @@ namespace VelreVo {
 			// aapt resource value: 0x7f090017
 			public const int accessoryField = 2131296279;
 			
+			// aapt resource value: 0x7f09001e
+			public const int activityItem = 2131296286;
+			
+			// aapt resource value: 0x7f09001f
+			public const int bottom_Bar = 2131296287;
+			
+			// aapt resource value: 0x7f090020
+			public const int content_Frame = 2131296288;
+			
+			// aapt resource value: 0x7f090021
+			public const int customerItem = 2131296289;
+			
+			// aapt resource value: 0x7f090022
+			public const int description = 2131296290;
+			
+			// aapt resource value: 0x7f090023
+			public const int empName = 2131296291;
+			
+			// aapt resource value: 0x7f090024
+			public const int fromTime = 2131296292;
+			
 			// aapt resource value: 0x7f090014
 			public const int imageView = 2131296276;
+			
+			// aapt resource value: 0x7f090025
+			public const int inputPassword = 2131296293;
+			
+			// aapt resource value: 0x7f090026
+			public const int inputUsername = 2131296294;
 			
 			// aapt resource value: 0x7f090015
 			public const int labelField = 2131296277;
@@ -239,8 +354,32 @@ namespace VelreVo {
 			// aapt resource value: 0x7f090002
 			public const int password_view = 2131296258;
 			
+			// aapt resource value: 0x7f090027
+			public const int projectItem = 2131296295;
+			
+			// aapt resource value: 0x7f090028
+			public const int prompt = 2131296296;
+			
 			// aapt resource value: 0x7f09001d
 			public const int selectCheckBox = 2131296285;
+			
+			// aapt resource value: 0x7f090029
+			public const int text = 2131296297;
+			
+			// aapt resource value: 0x7f09002a
+			public const int timeItem = 2131296298;
+			
+			// aapt resource value: 0x7f09002b
+			public const int title = 2131296299;
+			
+			// aapt resource value: 0x7f09002d
+			public const int toTime = 2131296301;
+			
+			// aapt resource value: 0x7f09002c
+			public const int top_Bar = 2131296300;
+			
+			// aapt resource value: 0x7f090033
+			public const int universal_layout = 2131296307;
 			
 			// aapt resource value: 0x7f090001
 			public const int username_edit = 2131296257;
@@ -270,17 +409,44 @@ namespace VelreVo {
 			// aapt resource value: 0x7f030001
 			public const int appoint_list_layout = 2130903041;
 			
+			// aapt resource value: 0x7f03000e
+			public const int AppointmentListItem = 2130903054;
+			
 			// aapt resource value: 0x7f030002
 			public const int booking_list_layout = 2130903042;
 			
+			// aapt resource value: 0x7f03000f
+			public const int CellTTListPartHeader = 2130903055;
+			
+			// aapt resource value: 0x7f030010
+			public const int CellViewTTPropertyCell = 2130903056;
+			
 			// aapt resource value: 0x7f030003
 			public const int custom_title = 2130903043;
+			
+			// aapt resource value: 0x7f030011
+			public const int customListItem = 2130903057;
 			
 			// aapt resource value: 0x7f030004
 			public const int datatable_list_item = 2130903044;
 			
 			// aapt resource value: 0x7f030005
 			public const int datatable_list_item_wrap = 2130903045;
+			
+			// aapt resource value: 0x7f030012
+			public const int element_list_booking = 2130903058;
+			
+			// aapt resource value: 0x7f030013
+			public const int element_list_booking_empty = 2130903059;
+			
+			// aapt resource value: 0x7f030014
+			public const int element_list_header = 2130903060;
+			
+			// aapt resource value: 0x7f030015
+			public const int element_list_row_simple = 2130903061;
+			
+			// aapt resource value: 0x7f030016
+			public const int emp_listitem = 2130903062;
 			
 			// aapt resource value: 0x7f030006
 			public const int infotable_list_item = 2130903046;
@@ -297,6 +463,9 @@ namespace VelreVo {
 			// aapt resource value: 0x7f03000a
 			public const int ListHeader = 2130903050;
 			
+			// aapt resource value: 0x7f030017
+			public const int Login_settings_listitem = 2130903063;
+			
 			// aapt resource value: 0x7f03000b
 			public const int main_layout = 2130903051;
 			
@@ -305,6 +474,24 @@ namespace VelreVo {
 			
 			// aapt resource value: 0x7f03000d
 			public const int multi_list_item_wrap = 2130903053;
+			
+			// aapt resource value: 0x7f030018
+			public const int NestedList = 2130903064;
+			
+			// aapt resource value: 0x7f030019
+			public const int TextView = 2130903065;
+			
+			// aapt resource value: 0x7f03001a
+			public const int titlebar = 2130903066;
+			
+			// aapt resource value: 0x7f03001c
+			public const int tt_username_password_box = 2130903068;
+			
+			// aapt resource value: 0x7f03001b
+			public const int TTSettingListRow_v2 = 2130903067;
+			
+			// aapt resource value: 0x7f03001d
+			public const int universalLayout = 2130903069;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -802,6 +989,9 @@ namespace VelreVo {
 			
 			// aapt resource value: 0x7f08007a
 			public const int weekOptions_Label = 2131230842;
+			
+			// aapt resource value: 0x7f08009e
+			public const int weekStatus_Label = 2131230878;
 			
 			// aapt resource value: 0x7f080079
 			public const int week_Label = 2131230841;
