@@ -7,6 +7,7 @@ using System.Json;
 using System.Text;
 
 using Android.App;
+using AndroidApp.ActivityExtenions;
 using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Json;
 
 using Android.App;
+using AndroidApp.ActivityExtenions;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;

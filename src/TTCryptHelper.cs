@@ -84,7 +84,7 @@ namespace VelreVo
         private static string VulWebserviceKey()
         {
             // 64 hex characters (256-bit AES key)
-            return "YOUR_64_HEX_CHARACTER_WEBSERVICE_KEY";
+            return "973df0150a6a65293e7500dc17659c7dd9649de5c2d8af4bce617c55734785a9";
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Json;
 using System.Collections.Generic;
 
 using Android.App;
+using AndroidApp.ActivityExtenions;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;

@@ -64,7 +64,7 @@ namespace VelreVo
 		
 		#region Constructors
 
-		public TTListAdapter(Activity c, List<TTAdapterData> _items, List< TTSection> _sections) : base()
+		public TTListAdapter(Activity c, List<TTAdapterData> _items, List< TTSection> _sections = null) : base()
 		{
 			mContext = c;
 			_adapterData = _items;
@@ -76,7 +76,7 @@ namespace VelreVo
 			ParseItems(_items);
 		}
 
-		public TTListAdapter(Activity c, List<TTAdapterData> _items, int _layoutresource, List<TTSection> _sections) : base()
+		public TTListAdapter(Activity c, List<TTAdapterData> _items, int _layoutresource, List<TTSection> _sections = null) : base()
 		{
 			mContext = c;
 			LayoutResource = _layoutresource;
@@ -308,7 +308,7 @@ namespace VelreVo
 		/// Compares Row, plus Section unless ignoreSections is set, against the source items. The
 		/// other three methods differ only in the comparison used.
 		/// </summary>
-		public List<TTAdapterData> rowsAtOrAfter (TTAdapterData rowData, bool ignoreSections)
+		public List<TTAdapterData> rowsAtOrAfter (TTAdapterData rowData, bool ignoreSections = false)
 		{
 			var list = _adapterData.FindAll (data => {
 				
@@ -335,7 +335,7 @@ namespace VelreVo
 			return list;
 		}
 		
-		public List<TTAdapterData> rowsAfter (TTAdapterData rowData, bool ignoreSections)
+		public List<TTAdapterData> rowsAfter (TTAdapterData rowData, bool ignoreSections = false)
 		{
 			var list = _adapterData.FindAll (data => {
 				

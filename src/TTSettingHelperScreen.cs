@@ -438,6 +438,8 @@ namespace VelreVo
             }
 
             rel_layout.AddView(day_list);
+
+            this.SettingComp = day_list;
         }
 
         /// <summary>
@@ -478,7 +480,6 @@ namespace VelreVo
     /// value holds a List&lt;String&gt; of two entries when raised from this screen.
     /// </summary>
     public delegate void OnCompleted(String setting, Object value);
-    public delegate void OnDateChanged(DatePicker view, int year, int month, int day);
 
     public interface ITTListDelegate
     {

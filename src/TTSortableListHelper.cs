@@ -172,9 +172,8 @@ namespace VelreVo
                 sortList_List.Adapter = listAdapter;
                 sortList_List.SetDelegate(listAdapter.GetDelegate());
 
-                // Selected ids get Rows 0..n-1 in preText order. Unselected rows keep their
-                // initial numbers, so Row values can repeat. Example: three rules with preText "3"
-                // give rule 3 Row 0 and leave another at Row 0 too.
+                // Selected ids get Rows 0..n-1 in preText order, and the unselected rows follow in
+                // their own order. Example: three rules with preText "3" give rule 3 Row 0.
                 String[] substrings = this.getPresetID();
                 int current_idx = 0;
                 foreach (var substring in substrings)
@@ -190,6 +189,14 @@ namespace VelreVo
                             adapterItem.Row = current_idx;
                             current_idx++;
                         }
+                    }
+                }
+                foreach (TTAdapterData adapterItem in listAdapter.GetAdapterItems())
+                {
+                    if (!adapterItem.Selected)
+                    {
+                        adapterItem.Row = current_idx;
+                        current_idx++;
                     }
                 }
                 listAdapter.NotifyDataSetChanged();
@@ -288,15 +295,6 @@ namespace VelreVo
     }
 
 
-
-    internal class TTAppointDetailScreenArgs: TTActivityParameter
-    {
-        public int appointID;
-        public int empID;
-        public int funcID;
-        public string date;
-        public bool multiEmpDetail = false;
-    }
 
     [Activity(Label="TTAppointmentDetailsScreen",ConfigurationChanges=ConfigChanges.Orientation)]
     public class TTAppointmentDetailsScreen : TTActivity
