@@ -115,8 +115,6 @@ namespace VelreVo
                 TTStorageHelper.SSLMode = bool.Parse(TTStorageHelper.GetFromStorage("ssl_mode"));
 
             BackgroundWorker bw = (BackgroundWorker)sender;
-            // With the "All" settings result, a failed logon only cancels the worker and leaves
-            // e.Cancel unset, so e.Cancelled is not set by this branch.
             if (TTStorageHelper.settingsCheck() == TTStorageHelper.SettingCheckResult.All)
             {
                 try
@@ -141,9 +139,10 @@ namespace VelreVo
                     // message.
                     this.RunOnUiThread(() => { TTMessageHelper.popSimpleAlert(ex.Message, TTLocaleHelper.getLocaleBase("login_Label")); });
                     bw.CancelAsync();
+                    e.Cancel = true;
                 }
             }
-            else if (TTStorageHelper.settingsCheck() == TTStorageHelper.SettingCheckResult.TTAccount)
+            else if (TTStorageHelper.settingsCheck() == TTStorageHelper.SettingCheckResult.Server)
             {
                 // Without both stored credentials the worker cancels at once, so logon_Completed
                 // shows the username and password dialog.
@@ -212,7 +211,7 @@ namespace VelreVo
                             }
                         });
                 }
-                else if (TTStorageHelper.settingsCheck() == TTStorageHelper.SettingCheckResult.TTAccount)
+                else if (TTStorageHelper.settingsCheck() == TTStorageHelper.SettingCheckResult.Server)
                 {
                     // With the account-only settings result, a successful logon gets a logout menu
                     // button. Logging out clears the session and starts a fresh logon.

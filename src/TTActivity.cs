@@ -27,7 +27,7 @@ namespace VelreVo
 		TextView CurrentTitle;
 		TextView CurrentPrompt;
 		
-		bool bottomBarVisible = true;
+		bool bottomBarVisible = false;
 		
 		/// <summary>
 		/// The number of screens to close after this one; see OnActivityResult.
@@ -77,8 +77,7 @@ namespace VelreVo
 			
 			bottom_Bar = FindViewById<LinearLayout>(Resource.Id.bottom_Bar);
 			
-			// Removed from the layout here, so bottomBarVisible starts out true while the bar is
-			// not actually shown.
+			// Removed from the layout here, so the bar stays hidden until SetBottomBarVisible(true).
 			main_layout.RemoveView(bottom_Bar);
 		}
 		

@@ -94,6 +94,7 @@ namespace VelreVo
                         });
     		            
 		                AddButtonToBottomBar(booking);
+		                AddButtonToBottomBar(cancel);
 		                SetBottomBarVisible(true);
                     }
 		        } else {
@@ -241,7 +242,7 @@ namespace VelreVo
             mapList.Add(date_Row);
             hour_tagVisible++;
             //timing
-            if (TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.All || TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.NotSet)
+            if (TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.All || TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.Hours)
             {
                 TTAdapterData hours_Row = new TTAdapterData();
                 hours_Row.Label = TTLocaleHelper.getLocaleBase("hours_Label");
@@ -768,8 +769,8 @@ namespace VelreVo
         /// <summary>
         /// Inserting or removing the time rows shifts every row at or after fromTime_row.Row by
         /// two, so the row numbers stay contiguous. The switch is then set with noUserCheck raised,
-        /// so its CheckedChange handler does not set TimeOpen again. Nothing happens when either
-        /// time row is null or the value is already set.
+        /// so its CheckedChange handler does not set TimeOpen again. Nothing happens without the
+        /// switch (Chronology keeps its time rows in the list) or when the value is already set.
         /// </summary>
         private Boolean TimeOpen
         {
@@ -779,7 +780,7 @@ namespace VelreVo
             }
             set
             {
-                if (fromTime_row != null && toTime_row != null)
+                if (timeSwitch != null)
                 {
 
                     if (value == true && _timeOpen == false)

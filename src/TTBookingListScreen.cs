@@ -535,11 +535,11 @@ namespace VelreVo
 			{
 				foreach(var item in _adapterData)
 				{
-                    // The section is the whole number of days between the booking's start time and
-                    // the first day of the week. A booking starting Wednesday 09:00 in a week
-                    // beginning Monday 00:00 gets section 2. A booking outside that week gets an
-                    // index outside 0 to 6 and is dropped by ParseItems.
-                    TimeSpan difference = TTDateHelper.JavaTimeStampToDateTime(item.boeking.FromDatetime) - TTDateHelper.GetFirstDayOfWeek(currDate);
+                    // The section is the whole number of days between the booking's date and the
+                    // first day of the week. A booking on Wednesday in a week beginning Monday
+                    // 00:00 gets section 2. A booking outside that week gets an index outside 0 to
+                    // 6 and is dropped by ParseItems.
+                    TimeSpan difference = TTDateHelper.JavaTimeStampToDateTime(item.boeking.BookDate) - TTDateHelper.GetFirstDayOfWeek(currDate);
 					item.section = difference.Days;
 				}
 			}

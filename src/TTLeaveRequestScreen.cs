@@ -50,8 +50,9 @@ namespace VelreVo
 			// The caller hands arguments over through the static holder. The holder is cleared
 			// right after reading so a later screen does not pick up the same object; when it is
 			// empty, args stays null and presetData fills in defaults.
-			if(TTActivityParameterHolder.Parameter != null) {
-				args = (TTLeaveReqScreenArgs)TTActivityParameterHolder.Parameter;
+			TTActivityParameter parameter = TTActivityParameterHolder.Parameter;
+			if(parameter != null) {
+				args = (TTLeaveReqScreenArgs)parameter;
 				TTActivityParameterHolder.Parameter = null;
 			}
 			

@@ -32,7 +32,7 @@ namespace VelreVo
 
 		public void OnItemClick (AdapterView parent, View view, int position, long id)
 		{
-			// Removes the top cell offset before the walk; long click does not do this.
+			// Removes the top cell offset before the walk, as long click does.
 			position = position - listAdapter.PositionOffset;
 
 			int cycleIndex = 0;
@@ -69,6 +69,7 @@ namespace VelreVo
 		public bool OnItemLongClick (AdapterView parent, View view, int position, long id)
 		{
 			bool success = false;
+			position = position - listAdapter.PositionOffset;
 
 			int cycleIndex = 0;
 			foreach (string s in listAdapter.GetSections().Keys) {

@@ -9,7 +9,7 @@ using Android.Views.Animations;
 
 namespace VelreVo
 {
-	public class TTListView : ListView
+	public class TTListView : ListView, ITTComponent
 	{	
 		private Context mContext;
 		
@@ -105,6 +105,14 @@ namespace VelreVo
 
 				base.Adapter = value;
 			}
+		}
+
+		/// <summary>
+		/// A list has no single value; its screen reads the selected rows itself.
+		/// </summary>
+		public object GetInputData ()
+		{
+			return null;
 		}
 	}
 }

@@ -35,27 +35,26 @@ namespace VelreVo
 		}
 		
 		/// <summary>
-		/// The getter adds Min but the setter stores the value unchanged; with Min 5, setting 10
-		/// reads back as 15.
+		/// The bar holds the value less Min; with Min 5, setting 10 reads back as 10.
 		/// </summary>
 		public override int Progress {
 			get {
 				return base.Progress + _min;
 			}
 			set {
-				base.Progress = value;
+				base.Progress = value - _min;
 			}
 		}
 		
 		/// <summary>
-		/// With Min 5, setting Max 20 stores 25 and reads back 30.
+		/// With Min 5, setting Max 20 stores 15 and reads back 20.
 		/// </summary>
 		public override int Max {
 			get {
 				return base.Max + _min;
 			}
 			set {
-				base.Max = value + _min;
+				base.Max = value - _min;
 			}
 		}
 		

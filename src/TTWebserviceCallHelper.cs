@@ -69,12 +69,12 @@ namespace VelreVo
                     dateMilis = TTDateHelper.DateTimeToMilis(_d);
                 }
 
-                // Only the block that matches the configured authorizeBookType runs. OnlyDuration
+                // Only the block that matches the configured authorizeBookType runs. Hours
                 // sends hours, Chronology sends from and to times, and All sends both.
-                if (TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.OnlyDuration)
+                if (TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.Hours)
                 {
-                    customHours = TTDateHelper.TTTimeStringToDecFloat(prms.hours);
                     if (prms.hours.CompareTo("") == 0) { throw new TTValueMissingException("Hours"); }
+                    customHours = TTDateHelper.TTTimeStringToDecFloat(prms.hours);
                 }
                 if (TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.Chronology)
                 {
@@ -192,10 +192,10 @@ namespace VelreVo
                     dateMilis = TTDateHelper.DateTimeToMilis(_d);
                 }
 
-                if (TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.OnlyDuration)
+                if (TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.Hours)
                 {
-                    customHours = TTDateHelper.TTTimeStringToDecFloat(prms.hours);
                     if (prms.hours.CompareTo("") == 0) { throw new TTValueMissingException("Hours"); }
+                    customHours = TTDateHelper.TTTimeStringToDecFloat(prms.hours);
                 }
                 if (TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.Chronology)
                 {
@@ -581,11 +581,11 @@ namespace VelreVo
                 }
             }
             // BalanceType 4 ignores methodBalance. It sends the ids of all rules in callResult,
-            // concatenated, with the last comma removed.
+            // comma separated, with the last comma removed.
             if (prms.callResult.BalanceType == 4) 
             {
                 StringBuilder _tempId = new StringBuilder();
-                foreach (TTLeaveBalanceRule _rule in prms.callResult.rules) { _tempId.Append(_rule.Id); }
+                foreach (TTLeaveBalanceRule _rule in prms.callResult.rules) { _tempId.Append(_rule.Id + ","); }
                 {
                     string _output = _tempId.ToString();
                     _output = _output.Remove(_output.LastIndexOf(','), 1);
