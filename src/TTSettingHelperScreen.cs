@@ -295,11 +295,10 @@ namespace VelreVo
 
         private void CreateShortLongSlider()
         {
-            // Defaults to 30 when PreText is null. An empty string does not count as null and
-            // makes Int32.Parse throw.
+            // Defaults to 30 when PreText is null or empty (a cleared timeout).
             int prog = 30;
 
-            if (PreText != null)
+            if (!String.IsNullOrEmpty(PreText))
             {
                 prog = Int32.Parse(PreText);
             }
@@ -335,10 +334,11 @@ namespace VelreVo
             slider.LayoutParameters = shLgSliderParams;
 
 
-            // Range is 10 to 110. Max is set before Min, and Progress is set to 0 before prog,
-            // presumably so the bar is redrawn even when prog matches a value it already holds.
-            slider.Max = 110;
+            // Range is 10 to 110. Min is set before Max, which the bar stores less Min, and
+            // Progress is set to 0 before prog, presumably so the bar is redrawn even when prog
+            // matches a value it already holds.
             slider.Min = 10;
+            slider.Max = 110;
             slider.Progress = 0;
             slider.Progress = prog;
 
