@@ -115,9 +115,23 @@ namespace Android.Text.Util
     [Flags]
     public enum MatchOptions { WebUrls = 1, EmailAddresses = 2, PhoneNumbers = 4, MapAddresses = 8, All = 15 }
 
+    /// <summary>Turns the first web address, mail address or phone number in the text into a link: a tap views it (http:, mailto:, tel:).</summary>
     public static class Linkify
     {
-        public static bool AddLinks(TextView text, MatchOptions mask) => false;
+        public static bool AddLinks(TextView text, MatchOptions mask)
+        {
+            string uri = null;
+            System.Text.RegularExpressions.Match m;
+            if ((mask & MatchOptions.WebUrls) != 0 && (m = System.Text.RegularExpressions.Regex.Match(text.Text, @"(https?://|www\.)\S+")).Success)
+                uri = m.Value.StartsWith("www.") ? "http://" + m.Value : m.Value;
+            else if ((mask & MatchOptions.EmailAddresses) != 0 && (m = System.Text.RegularExpressions.Regex.Match(text.Text, @"[\w.+-]+@[\w-]+(\.[\w-]+)+")).Success)
+                uri = "mailto:" + m.Value;
+            else if ((mask & MatchOptions.PhoneNumbers) != 0 && (m = System.Text.RegularExpressions.Regex.Match(text.Text, @"\+?\d[\d\- ]{4,}\d")).Success)
+                uri = "tel:" + new string(m.Value.Where(c => char.IsDigit(c) || c == '+').ToArray());
+            if (uri == null) return false;
+            text.Click += (s, e) => text.Context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri)));
+            return true;
+        }
     }
 }
 

@@ -60,7 +60,7 @@ namespace Android.Views
 
         public T FindViewById<T>(int id) where T : View => Find(id) as T;
 
-        public void SetBackgroundColor(Color color) { }
+        public void SetBackgroundColor(Color color) => Background = color;
         public void SetBackgroundResource(int resid) { }
         public void ClearFocus() { }
         public void Measure(int widthMeasureSpec, int heightMeasureSpec) { }
@@ -82,6 +82,9 @@ namespace Android.Views
         #region stand-in internals
 
         internal void MakeClickable() => clickable = true;
+
+        /// <summary>The colour SetBackgroundColor gave (the screen prints an opaque one on a list row).</summary>
+        internal Color? Background;
 
         internal virtual View Find(int id) => id != -1 && Id == id ? this : null;
 

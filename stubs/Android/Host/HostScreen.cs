@@ -177,6 +177,7 @@ namespace Android.App
                     }
                     bool enabled = true;
                     try { enabled = adapter.IsEnabled(i); } catch (Exception e) { host.Crash(e); }
+                    if (enabled && rowView.Background is Android.Graphics.Color bg && bg.A == 255) parts.Add("bg " + bg.R + "," + bg.G + "," + bg.B);
                     string text = string.Join(" | ", parts);
                     if (!enabled && text.Length == 0) continue;
                     Lines.Add("  " + i + ". " + (enabled ? (text.Length > 0 ? text : "(empty)") : "-- " + text + " --"));
