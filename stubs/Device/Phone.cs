@@ -1,4 +1,4 @@
-// The device: installs the app on the Android stand-in, starts it and turns text commands into taps, keys and typing.
+// Stand-in for the Android phone: installs the app on the Android stand-in, starts it and turns text commands into taps, keys and typing.
 using System;
 using System.IO;
 using System.Reflection;

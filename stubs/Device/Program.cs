@@ -1,4 +1,4 @@
-// The device program: dotnet run --project stubs/Device -- [--data DIR]; reads one command a line from standard input.
+// Stand-in for the Android phone, its start program: dotnet run --project stubs/Device -- [--data DIR]; reads one command a line from standard input.
 using System;
 
 namespace VelreVo.Device
