@@ -76,7 +76,6 @@ namespace Android.Content
 
         public int GetIntExtra(string name, int defaultValue) => ExtraValues.TryGetValue(name, out var v) && v is int i ? i : defaultValue;
         public bool GetBooleanExtra(string name, bool defaultValue) => ExtraValues.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
-        public string GetStringExtra(string name) => ExtraValues.TryGetValue(name, out var v) ? v as string : null;
 
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent SetType(string type) { Type = type; return this; }

@@ -22,8 +22,6 @@ namespace Java.Lang
 
         public Boolean(bool value) { Value = value; }
 
-        public bool BooleanValue() => (bool)Value;
-
         public static explicit operator Boolean(bool value) => new Boolean(value);
     }
 

@@ -115,8 +115,6 @@ namespace Android.Views
         public ViewGroup(Context context) : base(context) { }
         protected ViewGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public int ChildCount => Children.Count;
-
         public View GetChildAt(int index) => index >= 0 && index < Children.Count ? Children[index] : null;
 
         public void AddView(View child) => AddView(child, -1);

@@ -31,9 +31,7 @@ namespace Android.App
         private readonly List<object> stack = new List<object>();
         private readonly List<Dialog> dialogs = new List<Dialog>();
         private readonly List<string> news = new List<string>();
-        private readonly List<string> toasts = new List<string>();
         private readonly List<Exception> crashes = new List<Exception>();
-        private readonly List<Intent> external = new List<Intent>();
         private int operations;
         private bool busy, stopping;
         private Thread ui;
@@ -123,17 +121,11 @@ namespace Android.App
         /// <summary>How long WaitIdle and UI-thread calls wait (default 60 s).</summary>
         public TimeSpan IdleTimeout { get; set; } = TimeSpan.FromSeconds(60);
 
-        public IReadOnlyList<string> Toasts { get { lock (gate) return toasts.ToArray(); } }
         /// <summary>Exceptions the app threw on the UI thread (the device shows them as crash lines).</summary>
         public IReadOnlyList<Exception> Crashes { get { lock (gate) return crashes.ToArray(); } }
-        /// <summary>Every intent handed to another app (no activity class), in order.</summary>
-        public IReadOnlyList<Intent> ExternalIntents { get { lock (gate) return external.ToArray(); } }
 
         /// <summary>The activity in front, or null when another app is in front or the app has closed.</summary>
         public Activity FrontActivity => Call(() => Front as Activity);
-
-        /// <summary>The dialogs visible over the front activity, bottom first.</summary>
-        public IReadOnlyList<Dialog> OpenDialogs => Call(() => VisibleDialogs().ToArray());
 
         internal Resources Resources { get; }
         internal PackageManager PackageManager { get; }
@@ -145,8 +137,6 @@ namespace Android.App
         #region UI thread
 
         /// <summary>True when no UI work is queued or running, no BackgroundWorker runs and no delayed post waits.</summary>
-        public bool IsIdle { get { lock (gate) return Idle; } }
-
         private bool Idle => !busy && queue.Count == 0 && operations == 0 && delayed.Count == 0;
 
         public bool WaitIdle() => WaitIdle(IdleTimeout);
@@ -316,7 +306,6 @@ namespace Android.App
             if (intent.Component == null)
             {
                 stack.Add(intent);
-                lock (gate) external.Add(intent);
                 return;
             }
             var activity = (Activity)Activator.CreateInstance(intent.Component);
@@ -407,11 +396,7 @@ namespace Android.App
 
         internal void AddToast(string text)
         {
-            lock (gate)
-            {
-                toasts.Add(text);
-                news.Add("toast: " + text);
-            }
+            lock (gate) news.Add("toast: " + text);
         }
 
         internal ISharedPreferences GetPreferences(string name)
