@@ -214,7 +214,7 @@ namespace VelreVo.Server
         }
 
         /// <summary>Answers one request line (path and raw query) with the reply body.</summary>
-        public string Handle(string rawUrl)
+        private string Handle(string rawUrl)
         {
             int q = rawUrl.IndexOf('?');
             string path = (q < 0 ? rawUrl : rawUrl.Substring(0, q)).TrimEnd('/');
