@@ -117,15 +117,15 @@ namespace VelreVo
 				res = SettingCheckResult.Server;
 			}
 
-			// A stored username alone is enough for All, even when no server is stored.
-			if (GetFromStorage("username") != null && GetFromStorage("username").CompareTo("") != 0)
+			// A stored username raises a stored server to All; without a server it counts for nothing.
+			if (res == SettingCheckResult.Server && GetFromStorage("username") != null && GetFromStorage("username").CompareTo("") != 0)
 			{
 				res = SettingCheckResult.All;
 			}
 
-			if( GetFromStorage ("password") != null && GetFromStorage ("password").CompareTo("") != 0 ) {
-				// A password only counts if it decrypts to a non-empty string; it can raise the
-				// result to All but never lower it.
+			if( res != SettingCheckResult.None && GetFromStorage ("password") != null && GetFromStorage ("password").CompareTo("") != 0 ) {
+				// A password only counts if it decrypts to a non-empty string; it can raise a
+				// stored server to All but never lower the result.
 				if( TTCryptHelper.Decrypt(GetFromStorage ("password")).CompareTo ("") != 0 )
 					res = SettingCheckResult.All;
 			}

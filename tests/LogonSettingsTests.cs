@@ -207,8 +207,9 @@ namespace VelreVo.Tests
 		#region Rules
 
 		/// <summary>
-		/// settingsCheck: None without a server or username, Server with a server alone (or a
-		/// password that decrypts to nothing), All with a username or a real password.
+		/// settingsCheck: None without a server, even with a username or password stored; Server
+		/// with a server alone (or a password that decrypts to nothing); All with a server and a
+		/// username or a real password.
 		/// </summary>
 		[Fact]
 		public void SettingsCheckRanksWhatIsStored()
@@ -224,8 +225,10 @@ namespace VelreVo.Tests
 				Assert.Equal(TTStorageHelper.SettingCheckResult.Server, TTStorageHelper.settingsCheck());
 				TTStorageHelper.SaveToStorage("", "server");
 				Assert.Equal(TTStorageHelper.SettingCheckResult.None, TTStorageHelper.settingsCheck());
+				TTStorageHelper.SaveToStorage(TTCryptHelper.Encrypt("welkom"), "password");
+				Assert.Equal(TTStorageHelper.SettingCheckResult.None, TTStorageHelper.settingsCheck());
 				TTStorageHelper.SaveToStorage("jan", "username");
-				Assert.Equal(TTStorageHelper.SettingCheckResult.All, TTStorageHelper.settingsCheck());
+				Assert.Equal(TTStorageHelper.SettingCheckResult.None, TTStorageHelper.settingsCheck());
 			}
 		}
 
