@@ -208,7 +208,8 @@ namespace VelreVo
             date_Row.Enabled = rowInteractable;
             date_Row.Clicked = ((clickSender, clickArgs) =>
             {
-                DateTime newdate = DateTime.Parse(GetValue(date_Row.Tag));
+                // An empty date (cleared by a long press) makes the picker open on today.
+                DateTime newdate = GetValue(date_Row.Tag).CompareTo("") != 0 ? DateTime.Parse(GetValue(date_Row.Tag)) : DateTime.Today;
 
                 TTDatePickerDialog picker = new TTDatePickerDialog(this, (object sender, DatePickerDialog.DateSetEventArgs e) =>
                 {
@@ -520,6 +521,8 @@ namespace VelreVo
                 // The order here matters: the rows after this one are collected while the project
                 // row is still in the list, then they are shifted, then the row is removed.
                 List<TTAdapterData> rowsAfter = bookhourData.rowsAfter(project_Row, true);
+                // In All mode the closed time rows are not in the list yet, but they follow too.
+                if (timeSwitch != null) rowsAfter.AddRange(new[] { fromTime_row, toTime_row });
                 foreach(TTAdapterData row in rowsAfter)
                 {
                     row.Row = row.Row - 1;
@@ -530,6 +533,7 @@ namespace VelreVo
             {
 
                 List<TTAdapterData> rowsAfter = bookhourData.rowsAfter(cust_Row, true);
+                if (timeSwitch != null) rowsAfter.AddRange(new[] { fromTime_row, toTime_row });
                 foreach (TTAdapterData row in rowsAfter)
                 {
                     row.Row = row.Row - 1;
