@@ -125,7 +125,7 @@ namespace VelreVo
             }
             if (prms.info.CompareTo("") != 0)
             {
-                _parameters.Append("&info=" + prms.info);
+                _parameters.Append("&info=" + Uri.EscapeDataString(prms.info));
             }
             if (prms.prjId.CompareTo("") != 0)
             {
@@ -240,7 +240,7 @@ namespace VelreVo
             }
             if (prms.info.CompareTo("") != 0)
             {
-                _parameters.Append("&info=" + prms.info);
+                _parameters.Append("&info=" + Uri.EscapeDataString(prms.info));
             }
             if (prms.prjId.CompareTo("") != 0)
             {
@@ -363,7 +363,7 @@ namespace VelreVo
         public static JsonArray GetSearchList(TTListCallParameters prms)
         {
             TimeSpan _spanSinceEpoch = DateTime.Now - new DateTime(1970, 1, 1);
-            JsonObject _c = TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/TTGetList?EmpID=" + TTStorageHelper.empID + "&Bookdate=" + (long)_spanSinceEpoch.TotalMilliseconds + "&ListType=" + (int)prms.list + "&actID=" + prms.actId + "&prjID=" + prms.prjId + "&custID=" + prms.custId + "&favorites=" + (int)prms.fav + "&SearchText=" + prms.searchTerm);
+            JsonObject _c = TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/TTGetList?EmpID=" + TTStorageHelper.empID + "&Bookdate=" + (long)_spanSinceEpoch.TotalMilliseconds + "&ListType=" + (int)prms.list + "&actID=" + prms.actId + "&prjID=" + prms.prjId + "&custID=" + prms.custId + "&favorites=" + (int)prms.fav + "&SearchText=" + Uri.EscapeDataString(prms.searchTerm ?? ""));
 
             JsonArray _returnArray = null;
             // Only Activity, Customer and Project map to a response key. Any other list type
@@ -527,7 +527,7 @@ namespace VelreVo
             if (prms.leaveType.CompareTo("") == 0) { throw new TTValueMissingException("leaveType"); }
             if (prms.leaveMethod.CompareTo("") == 0) { throw new TTValueMissingException("leaveMethod"); }
 
-            StringBuilder _parameters = new StringBuilder(CallType + TTStorageHelper.GetFromStorage("server") + "/ttbookleave?empid=" + TTStorageHelper.empID + "&actid=" + prms.leaveType + "&fromdate=" + _from + "&todate=" + _to + "&method=" + prms.leaveMethod + "&info=" + prms.info + "&option=" + option + "");
+            StringBuilder _parameters = new StringBuilder(CallType + TTStorageHelper.GetFromStorage("server") + "/ttbookleave?empid=" + TTStorageHelper.empID + "&actid=" + prms.leaveType + "&fromdate=" + _from + "&todate=" + _to + "&method=" + prms.leaveMethod + "&info=" + Uri.EscapeDataString(prms.info) + "&option=" + option + "");
             // Methods "2" and "3" may send a weekday mask. The mask is optional.
             if (prms.leaveMethod.CompareTo("2") == 0 || prms.leaveMethod.CompareTo("3") == 0) 
             {

@@ -223,7 +223,8 @@ namespace VelreVo.Tests
 
 		/// <summary>
 		/// CallBookHours sends what the booking method asks for: hours only (Hours), from/to
-		/// times only (Chronology), hours and/or times (All); billable hours as decimals; and
+		/// times only (Chronology), hours and/or times (All); billable hours as decimals; the info
+		/// escaped as URL data, so it is stored whole; and
 		/// refuses, before calling the server, a booking without activity/project/customer,
 		/// without hours (Hours, also when editing), without a from time (Chronology) or
 		/// without either (All).
@@ -255,12 +256,15 @@ namespace VelreVo.Tests
 					Assert.StartsWith("/ttbookhours?empid=42&actid=101" + dayMs + "&BookHours=7.5&factureerbaar=0&token=", url);
 					url = book(AuthType.Chronology, new TTBookHourCallParameters { prjId = "201", hours = "3:00", fromTime = "09:15", toTime = "10:45", factHours = "1:30" });
 					Assert.StartsWith("/ttbookhours?empid=42&actid=" + dayMs + "&fromtime=" + at(555) + "&totime=" + at(645) + "&prjid=201&factureerbaar=1&facturen=1.5&", url);
-					url = book(AuthType.All, new TTBookHourCallParameters { custId = "301", hours = "2:15", fromTime = "13:00", toTime = "14:00", info = "x" });
-					Assert.StartsWith("/ttbookhours?empid=42&actid=" + dayMs + "&BookHours=2.25&info=x&custid=301&factureerbaar=0&", url);
+					url = book(AuthType.All, new TTBookHourCallParameters { custId = "301", hours = "2:15", fromTime = "13:00", toTime = "14:00", info = "Q&A sessie #12" });
+					Assert.StartsWith("/ttbookhours?empid=42&actid=" + dayMs + "&BookHours=2.25&info=Q%26A%20sessie%20%2312&custid=301&factureerbaar=0&", url);
 					url = book(AuthType.All, new TTBookHourCallParameters { actId = "102", fromTime = "13:00", toTime = "15:00", factHours = "00:00", TimeOpen = true });
 					Assert.StartsWith("/ttbookhours?empid=42&actid=102" + dayMs + "&fromtime=" + at(780) + "&totime=" + at(900) + "&factureerbaar=0&", url);
 					lock (rig.Server.Gate)
+					{
 						Assert.Equal(new[] { 7.5, 1.5, 2.25, 2.0 }, rig.Server.Bookings.Where(b => b.Date == day).Select(b => b.Hours));
+						Assert.Contains(rig.Server.Bookings, b => b.Info == "Q&A sessie #12");
+					}
 
 					var missing = new (AuthType, TTBookHourCallParameters, string)[]
 					{
