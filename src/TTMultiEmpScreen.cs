@@ -278,9 +278,13 @@ namespace VelreVo
                 // Loading starts from an empty selection, so the stored set replaces the current
                 // one rather than being merged into it.
                 this.DeselectAll(null, null);
-                // This cast assumes the employee list has already been loaded; before that the
-                // adapter is null and the calls below fail.
+                // The adapter is null until an employee fetch has succeeded; there is nothing to
+                // tick before then.
                 var adapter = (TTListAdapter)this.multiEmp_List.Adapter;
+                if (adapter == null)
+                {
+                    return;
+                }
                 var adapteritems = adapter.GetAdapterItems();
 
                 var idlist = TTStorageHelper.GetFromStorage("multiEmpSelection");

@@ -76,7 +76,7 @@ namespace VelreVo.Tests
 
 		/// <summary>
 		/// J24: a saved selection is ticked again by Load after a restart of the app and Show
-		/// uses it; after Delete, Load ticks nobody.
+		/// uses it; after Delete, Load ticks nobody; after a refused list fetch, Load does nothing.
 		/// </summary>
 		[Fact]
 		public void SavedColleagueSelectionSurvivesARestart()
@@ -98,6 +98,11 @@ namespace VelreVo.Tests
 
 				rig.Run("back", "tap Colleagues", "menu Selection", "tap Delete selection");
 				Assert.Equal(0, Ticked(rig.Run("menu Selection", "tap Load selection")));
+
+				lock (rig.Server.Gate)
+					rig.Server.Data.Employees.First(e => e.Id == 42).Authopties["mwagenda"] = 0;
+				Assert.Contains("Geen recht op de agenda van collega's", rig.Run("back", "tap Colleagues"));
+				Assert.Contains("=== TTMultiEmpScreen ===", rig.Run("tap Ok", "menu Selection", "tap Load selection"));
 			}
 		}
 
