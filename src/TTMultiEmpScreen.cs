@@ -170,8 +170,8 @@ namespace VelreVo
             base.OnResume();
 
             // The employee list is fetched again on every resume, not only on creation, so
-            // returning to this screen builds a new adapter and previous row selections are no
-            // longer shown.
+            // returning to this screen builds a new adapter and the previous selection is dropped
+            // with the old rows.
             this.GetEmps();
         }
 
@@ -186,6 +186,12 @@ namespace VelreVo
             // keeps the user from selecting while the adapter is replaced.
             this.SetBottomBarEnabled(false);
             this.multiEmp_List.Enabled = false;
+
+            // A fetch still running from an earlier resume would otherwise keep its dialog open.
+            if (this.pid != null)
+            {
+                this.pid.Dismiss();
+            }
 
             this.pid = TTAsyncHelper.GetProgressDialog(this, TTLocaleHelper.getLocaleBase("retrieve_INDICATOR"));
             this.pid.Show();
@@ -388,6 +394,7 @@ namespace VelreVo
                 // the UI thread.
                 this.RunOnUiThread(() =>
                     {
+                        this.selectedEmps.Clear();
                         this.multiEmp_List.Adapter = adapter;
                         this.multiEmp_List.SetDelegate(adapter.GetDelegate());
                         adapter.NotifyDataSetChanged();
