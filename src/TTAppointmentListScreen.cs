@@ -144,12 +144,13 @@ namespace VelreVo
 			GestureOverlayView gestureOverlay = new GestureOverlayView(this);
 			gestureOverlay.GestureColor = Color.Transparent;
 			gestureOverlay.UncertainGestureColor = Color.Transparent;
-			// Each prediction above score 1 is acted on, so two matching predictions in one swipe
-			// would move two weeks. A right swipe goes back a week, a left swipe forward.
+			// A prediction above score 1 is acted on only while no load runs (the list is disabled
+			// with the buttons), so one swipe moves one week. A right swipe goes back a week, a left
+			// swipe forward.
 			gestureOverlay.GesturePerformed += (object sender, GestureOverlayView.GesturePerformedEventArgs e) => {
 				List<Prediction> predictions = new List<Prediction>(gestureLib.Recognize(e.Gesture));
 				foreach (Prediction prediction in predictions){
-					if (prediction.Score > 1){
+					if (prediction.Score > 1 && appointment_List.Enabled){
 						if (prediction.Name.CompareTo("Right") == 0){
 							currDate = currDate.AddDays(-7);
 							refreshAppointments();
@@ -183,8 +184,8 @@ namespace VelreVo
 		
 		public void refreshAppointments(){
 			updatePrompt();
-			// Buttons and list stay disabled until the completed handler runs, which prevents
-			// overlapping loads.
+			// Buttons, list and swipes stay disabled until the completed handler runs, which
+			// prevents overlapping loads.
 			SetBottomBarEnabled(false);
 			appointment_List.Enabled = false;
 			
