@@ -171,8 +171,9 @@ namespace VelreVo
 		protected override void OnResume (){
 			base.OnResume ();
 			// Reloads on every resume, including the first start, so the list shows the current
-			// week when the screen opens.
-			refreshAppointments();
+			// week when the screen opens; a load still running from before a pause is left to finish.
+			if (appointment_List.Enabled)
+				refreshAppointments();
 		}
 		
 		public void updatePrompt(){
