@@ -178,9 +178,10 @@ namespace VelreVo
 		
 		public void updatePrompt(){
 			CultureInfo culture = CultureInfo.CurrentCulture;
-			// Shows year/ISO-style week, e.g. 2 Jan 2023 gives 2023/1; near the year boundary the
-			// calendar year and week number can belong to different years.
-			SetPrompt(currDate.Year + "/" + culture.Calendar.GetWeekOfYear(currDate, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday));
+			// Shows year/ISO-style week, both taken from the week's Thursday so they belong to the
+			// same year, e.g. 2 Jan 2023 gives 2023/1 and Friday 1 Jan 2027 gives 2026/53.
+			DateTime thursday = TTDateHelper.GetFirstDayOfWeek(currDate).AddDays(3);
+			SetPrompt(thursday.Year + "/" + culture.Calendar.GetWeekOfYear(thursday, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday));
 		}
 		
 		public void refreshAppointments(){

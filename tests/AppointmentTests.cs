@@ -260,8 +260,8 @@ namespace VelreVo.Tests
 			}
 		}
 
-		private static string Prompt(DateTime day)
-			=> day.Year + "/" + CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(day, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday) + "\n";
+		private static string Prompt(DateTime monday)
+			=> monday.AddDays(3).Year + "/" + CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(monday.AddDays(3), CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday) + "\n";
 
 		private static int Ticked(string screen) => screen.Split('\n').Count(l => l.EndsWith("| [x]"));
 
