@@ -225,7 +225,7 @@ namespace VelreVo
 		
 		/// <summary>
 		/// Runs on a worker thread; every view change goes through RunOnUiThread. Any exception
-		/// only sets Cancel, and the completed handler still re-enables the UI.
+		/// is shown in an alert and sets Cancel, and the completed handler still re-enables the UI.
 		/// </summary>
 		private void loadAppointList_Async(object sender, DoWorkEventArgs e){
 			try {
@@ -283,7 +283,10 @@ namespace VelreVo
 					appointment_List.SetDelegate(listDelegate);
 					adapter.NotifyDataSetChanged();
 				});
-			} catch (Exception){
+			} catch (Exception ex){
+				RunOnUiThread(() => {
+					TTMessageHelper.popSimpleAlert(ex.Message, TTLocaleHelper.getLocaleBase("appointment_Label"));
+				});
 				e.Cancel = true;
 			}
 		}
