@@ -16,10 +16,10 @@ using System.Text;
 namespace VelreVo
 {
     /// <summary>
-    /// Orientation changes are handled in place, so the activity is not recreated on rotation and
-    /// the values dictionary and the inserted method rows survive a turn of the device.
+    /// Orientation and screen-size changes are handled in place, so the activity is not recreated
+    /// on rotation and the values dictionary and the inserted method rows survive a turn of the device.
     /// </summary>
-    [Activity(Label = "TTLeaveRequestScreen",ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation)]			
+    [Activity(Label = "TTLeaveRequestScreen",ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]			
     public class TTLeaveRequestScreen : TTActivity
     {
 		/// <summary>
