@@ -67,7 +67,7 @@ namespace VelreVo
 		}	
 	}
 
-	[Activity (Label = "AppointmentListScreen", ConfigurationChanges = ConfigChanges.Orientation)]			
+	[Activity (Label = "AppointmentListScreen", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]			
 	public class TTAppointmentListScreen : TTActivity {
 		
 		private bool multiEmp;

@@ -16,7 +16,7 @@ namespace VelreVo
     /// </summary>
     [Activity(
         Label = "MultiEmpScreen", 
-        ConfigurationChanges = ConfigChanges.Orientation)]
+        ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class TTMultiEmpScreen : TTActivity
     {
         /// <summary>
