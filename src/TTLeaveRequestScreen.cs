@@ -556,12 +556,12 @@ namespace VelreVo
 		/// <summary>
 		/// With no args, the defaults are tomorrow for both dates and Monday to Friday for the
 		/// weekday row. The "0011111" code is paired with the five short day names. Every tag is
-		/// written here so later reads through values[...] find a key.
+		/// written here so later reads through values[...] find a key; a preset leave type comes
+		/// last, because it starts the balance call, which reads values on its own thread.
 		/// </summary>
 		public void presetData(TTLeaveReqScreenArgs args) {
 		
 			if(args != null) {
-				putSetting("leavetype",new List<String>{args.typeID.ToString(), args.typeName});
 				putSetting("leavemethod",new List<String>{args.methodID.ToString(), args.methodName});
 				putSetting("fromDate",new List<String>{args.fromDate.ToShortDateString(), args.fromDate.ToShortDateString()});
 				putSetting("toDate",new List<String>{args.toDate.ToShortDateString(), args.toDate.ToShortDateString()});
@@ -573,6 +573,7 @@ namespace VelreVo
 				putSetting("methodTo",new List<String>{"",""});
 				putSetting("methodHours",new List<String>{"",""});
 				putSetting("methodBalance",new List<String>{"",""});
+				putSetting("leavetype",new List<String>{args.typeID.ToString(), args.typeName});
 			}else{
 				String tempDaysWeek = TTLocaleHelper.getLocaleBase ("monday_short") + "," +
 					TTLocaleHelper.getLocaleBase ("tuesday_short") + "," +
