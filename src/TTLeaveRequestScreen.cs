@@ -356,6 +356,8 @@ namespace VelreVo
 			// stored value there.
 			if(TTStorageHelper.optionalRowVisible) { 
 				ToggleButton optionalSwitch = new ToggleButton(this);
+				// It starts on the value presetData stores: the preset one, else off (sent as 0).
+				optionalSwitch.Checked = args != null && args.optional;
 				optionalSwitch.CheckedChange += delegate(object sender, CompoundButton.CheckedChangeEventArgs e) {
 					if(optionalSwitch.Checked) {
 						values["optional"] = "true";	
