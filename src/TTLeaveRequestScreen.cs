@@ -745,7 +745,7 @@ namespace VelreVo
 		/// <summary>
 		/// Reads every tag from values. This relies on presetData having stored all of them,
 		/// because a missing key would throw, fall into the generic catch and cancel the call
-		/// silently.
+		/// with only the exception's message.
 		/// </summary>
 		private void callRequestLeave_Async(Object sender, DoWorkEventArgs e) {
 			            
@@ -790,10 +790,11 @@ namespace VelreVo
 				e.Cancel = true;
 				backWorker.CancelAsync();
 			}
-			catch (Exception)
+			catch (Exception ex)
             {
-                // Other failures cancel the call without showing an alert, so the user only sees
-                // the dialog close.
+				RunOnUiThread(delegate(){
+					TTMessageHelper.popSimpleAlert(ex.Message, TTLocaleHelper.getLocaleBase("leave_Label"));
+				});
                 e.Cancel = true;
             }
 		}
