@@ -888,6 +888,9 @@ namespace VelreVo
 			catch(Exception)
 			{
 				e.Cancel = true;
+				RunOnUiThread(delegate() {
+					TTMessageHelper.popSimpleAlert(this,TTLocaleHelper.getLocaleBase ("balanceLoad_ERROR"),TTLocaleHelper.getLocaleBase ("leave_Label"));
+				});
 			}
 		}
 		
