@@ -310,10 +310,12 @@ namespace VelreVo
         /// Maps a label to a section index from 0 to 35: digits map to 0–9, letters a–z to 10–35.
         /// Any other leading character is skipped and the next one is tried. For example "#Beta"
         /// skips '#' and returns 'b' - 97 + 10 = 11. A label with no letter or digit at all
-        /// eventually calls Substring(0, 1) on an empty string and throws.
+        /// goes in section 0.
         /// </summary>
         private int GetSectionNum(String label)
         {
+            if (label.Length == 0)
+                return 0;
             char firstChar = label.Substring(0, 1).ToLower()[0];
             if(firstChar - 97 >= 0 && firstChar - 97 <= 25)
             {

@@ -43,7 +43,7 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// J11/J12 with hours and times (jan): Book with nothing chosen gives the incomplete-form
 		/// alert; the activity is found through favourites, "more" search and the filtered full
-		/// list, project and customer from favourites and the full list; date, hours, billable
+		/// list (which also shows a name with no letter or digit), project and customer from favourites and the full list; date, hours, billable
 		/// hours and info are set; Book stores it, toasts and closes the screen.
 		/// </summary>
 		[Fact]
@@ -58,7 +58,10 @@ namespace VelreVo.Tests
 				string found = rig.Run("tap More", "type Search... ond");
 				Assert.Contains("Ondersteuning", found);
 				Assert.DoesNotContain("Overleg", found);
-				Assert.Contains("Reistijd", rig.Run("tap Full list"));
+				lock (rig.Server.Gate) rig.Server.Data.Activities.Add(new Srv.ListItem { Id = 106, Name = "---" });
+				string full = rig.Run("tap Full list");
+				Assert.Contains("Reistijd", full);
+				Assert.Contains(". ---", full);
 				string filtered = rig.Run("type Filter... ver");
 				Assert.Contains("Overleg", filtered);
 				Assert.DoesNotContain("Ontwikkeling", filtered);
