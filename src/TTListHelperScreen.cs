@@ -268,6 +268,9 @@ namespace VelreVo
         public void FilterList(String filterTerm)
         {
             TTListAdapter origDs = (TTListAdapter)listHelper_Table.Adapter;
+            // Nothing to filter before the first search has filled the list.
+            if (origDs == null)
+                return;
 
             // The first adapter seen is kept as the unfiltered source. Without this, each
             // keystroke would filter the previous result, and deleting characters could never

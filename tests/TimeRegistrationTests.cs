@@ -43,8 +43,10 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// J11/J12 with hours and times (jan): Book with nothing chosen gives the incomplete-form
 		/// alert; the activity is found through favourites, "more" search and the filtered full
-		/// list (which also shows a name with no letter or digit), project and customer from favourites and the full list; date, hours, billable
-		/// hours and info are set; Book stores it, toasts and closes the screen.
+		/// list (which also shows a name with no letter or digit), project and customer from
+		/// favourites and the full list; date, hours, billable hours and info are set; Book stores
+		/// it, toasts and closes the screen. Typing a filter in a full list that never filled
+		/// (a name the server left null) does nothing.
 		/// </summary>
 		[Fact]
 		public void BookHoursThroughTheListHelper()
@@ -82,6 +84,8 @@ namespace VelreVo.Tests
 					Assert.Equal(2.0, b.Facturen);
 					Assert.Null(b.Start);
 				}
+				lock (rig.Server.Gate) rig.Server.Data.Activities.Add(new Srv.ListItem { Id = 107, Name = null });
+				rig.Run("tap Book hours", "tap Activity", "tap More", "tap Full list", "type Filter... ver");
 			}
 		}
 
