@@ -29,6 +29,7 @@ namespace VelreVo
         public EditText finder_SearchBar;
         private OnSelected on_Select;
         private ProgressDialog progDialog;
+        private ProgressDialog searchDialog;
         private String SearchTerm;
         private bool infoReturn;
         private String custID;
@@ -255,8 +256,8 @@ namespace VelreVo
             this.listHelper_Table.Enabled = false;
             SetBottomBarEnabled(false);
 
-            this.progDialog = TTAsyncHelper.GetProgressDialog(this, TTLocaleHelper.getLocaleBase("search_INDICATOR"));
-            this.progDialog.Show();
+            this.searchDialog = TTAsyncHelper.GetProgressDialog(this, TTLocaleHelper.getLocaleBase("search_INDICATOR"));
+            this.searchDialog.Show();
 
             TTAsyncHelper.makeAsyncCall(this.searchList_Async, this.searchList_Complete);
         }
@@ -527,6 +528,7 @@ namespace VelreVo
             {
                 SetBottomBarEnabled(true);
                 listHelper_Table.Enabled = true;
+                this.finder_SearchBar.Enabled = true;
 
                 this.progDialog.Dismiss();
             });
@@ -646,7 +648,7 @@ namespace VelreVo
             this.RunOnUiThread(delegate
             {
                 SetBottomBarEnabled(true);
-                this.progDialog.Dismiss();
+                this.searchDialog.Dismiss();
                 listHelper_Table.Enabled = true;
             });
         }
