@@ -160,7 +160,10 @@ namespace VelreVo
                             return;
                         }
                     }
-                    finder_SearchBar.OnKeyDown(e.KeyCode, e.Event);
+                    if (e.Event.Action.Equals(KeyEventActions.Up))
+                        finder_SearchBar.OnKeyUp(e.KeyCode, e.Event);
+                    else
+                        finder_SearchBar.OnKeyDown(e.KeyCode, e.Event);
                     return;
                 };
                 finder_SearchBar.TextChanged += delegate(object sender, TextChangedEventArgs e)
@@ -212,7 +215,10 @@ namespace VelreVo
                             return;
                         }
                     }
-                    finder_SearchBar.OnKeyDown(e.KeyCode, e.Event);
+                    if (e.Event.Action.Equals(KeyEventActions.Up))
+                        finder_SearchBar.OnKeyUp(e.KeyCode, e.Event);
+                    else
+                        finder_SearchBar.OnKeyDown(e.KeyCode, e.Event);
                     return;
                 };
 

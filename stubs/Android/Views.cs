@@ -67,6 +67,7 @@ namespace Android.Views
         public void StartAnimation(Animation animation) { }
 
         public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) => false;
+        public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e) => false;
 
         #endregion
 
