@@ -204,16 +204,17 @@ namespace VelreVo
 
 		public override int ViewTypeCount {
 			get {
-				// One type for headers plus each section's types, matching the offsets handed out
-				// in GetItemViewType.
-				return 1 + sections.Values.Sum (adapter => adapter.ViewTypeCount);
+				// One type for headers and one for rows: every section is a TTSectionAdapter with
+				// the same row layout. The list reads this count once, when the adapter is set, so
+				// it must not grow when NotifyDataSetChanged adds sections.
+				return 2;
 			}
 		}
 
 		public override int GetItemViewType (int position)
 		{
-			// Section types are shifted past the header type and past the earlier sections, so
-			// they never collide.
+			// Row types are shifted past the header type; all sections share them, so they stay
+			// below ViewTypeCount.
 			int typeOffset = TypeSectionHeader + 1; // start counting from here
 			
 			foreach (string s in sections.Keys) {
@@ -226,7 +227,6 @@ namespace VelreVo
 				
 				// otherwise jump into next section
 				position -= size;
-				typeOffset += adapter.ViewTypeCount;
 			}			
 			
 			return -1;
