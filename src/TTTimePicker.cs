@@ -26,12 +26,12 @@ namespace VelreVo
 		}
 		
 		/// <summary>
-		/// Throws if the time was never changed, because value is still null; the result follows
-		/// the current culture's short time format.
+		/// Reads the shown time while value is still null; the result follows the current
+		/// culture's short time format.
 		/// </summary>
 		public object GetInputData ()
 		{
-			DateTime date = System.DateTime.Parse(value.ToString());
+			DateTime date = System.DateTime.Parse((value ?? this.CurrentHour.ToString() + ":" + this.CurrentMinute.ToString()).ToString());
 			string timeStr = date.ToShortTimeString(); 
 			return timeStr;		
 		}

@@ -19,11 +19,12 @@ namespace VelreVo
 		}
 		
 		/// <summary>
-		/// Formats as 24-hour time with two-digit minutes; for example 9:5 becomes "9:05".
+		/// Formats as 24-hour time with two-digit minutes; for example 9:5 becomes "9:05". Reads
+		/// the shown time while value is still null.
 		/// </summary>
 		public object GetInputData ()
 		{
-			DateTime date = System.DateTime.Parse(value.ToString());
+			DateTime date = System.DateTime.Parse((value ?? this.CurrentHour.ToString() + ":" + this.CurrentMinute.ToString()).ToString());
 			string timeStr = date.ToString("H:mm");
 			return timeStr;			
 		}
