@@ -194,7 +194,7 @@ namespace VelreVo
 				BarButtons.Add(position, _btn);
 			}
 			else {
-				AddButtonToBottomBar(_btn, position + 1);
+				AddButtonToBottomBar(_btn, weight, position + 1);
 			}
 			RedrawBottomBar();
 		}
@@ -216,18 +216,19 @@ namespace VelreVo
 		public void AddSpaceToBottomBar(){
 			RelativeLayout layout = new RelativeLayout(this);
 			layout.SetBackgroundColor(Android.Graphics.Color.Transparent);
-			// Spacers go directly into bottom_Bar, not into BarButtons, so the redraw that follows
-			// removes them again.
-			bottom_Bar.AddView(layout, new LinearLayout.LayoutParams(
-              	ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 1.0f));
+			// Spacers take the next key in BarButtons, so the redraw that follows keeps them.
+			layout.LayoutParameters = new LinearLayout.LayoutParams(
+              	ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, 1.0f);
+			BarButtons.Add(_currBarMax + 1, layout);
           	RedrawBottomBar();
 		}
 		
 		public void AddSpaceToBottomBar(float weight){
 			RelativeLayout layout = new RelativeLayout(this);
 			layout.SetBackgroundColor(Android.Graphics.Color.Transparent);
-			bottom_Bar.AddView(layout, new LinearLayout.LayoutParams(
-              	ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, weight));
+			layout.LayoutParameters = new LinearLayout.LayoutParams(
+              	ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, weight);
+			BarButtons.Add(_currBarMax + 1, layout);
           	RedrawBottomBar();
 		}
 		
