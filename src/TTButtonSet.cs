@@ -147,14 +147,14 @@ namespace VelreVo
 
                 // Adding a view to center the buttons horizontally by proportioning the space.
                 RelativeLayout topView = new RelativeLayout(this.Context);
-                // Wrap width with weight 1. The same params object is reused for the bottom
-                // spacer, giving equal side margins.
-                LinearLayout.LayoutParams _layoutParam = new LinearLayout.LayoutParams(-2, -1);
+                // Zero width with weight 1, so the weights share the whole width. The same params
+                // object is reused for the bottom spacer, giving equal side margins.
+                LinearLayout.LayoutParams _layoutParam = new LinearLayout.LayoutParams(0, -1);
                 _layoutParam.Weight = 1.0f;
                 topView.LayoutParameters = _layoutParam;
                 this.AddView(topView);
 
-                LinearLayout.LayoutParams _buttonsParam = new LinearLayout.LayoutParams(-2, -1);
+                LinearLayout.LayoutParams _buttonsParam = new LinearLayout.LayoutParams(0, -1);
                 _buttonsParam.Weight = 18.0f;
                 buttonView.LayoutParameters = _buttonsParam;
                 this.AddView(buttonView);
@@ -232,12 +232,12 @@ namespace VelreVo
                 }
 
                 RelativeLayout topView = new RelativeLayout(this.Context);
-                LinearLayout.LayoutParams _layoutParam = new LinearLayout.LayoutParams(-2, -1);
+                LinearLayout.LayoutParams _layoutParam = new LinearLayout.LayoutParams(0, -1);
                 _layoutParam.Weight = 1.0f;
                 topView.LayoutParameters = _layoutParam;
                 this.AddView(topView);
 
-                LinearLayout.LayoutParams _buttonsParam = new LinearLayout.LayoutParams(-2, -1);
+                LinearLayout.LayoutParams _buttonsParam = new LinearLayout.LayoutParams(0, -1);
                 _buttonsParam.Weight = 18.0f;
                 buttonView.LayoutParameters = _buttonsParam;
                 this.AddView(buttonView);
