@@ -39,11 +39,11 @@ namespace VelreVo
     	}
 
     	/// <summary>
-    	/// This constructor does not call Initialize and leaves mContext null, so InsertItemAt
-    	/// would have no context.
+    	/// This constructor does not call Initialize; mContext comes from the wrapped view.
     	/// </summary>
     	public TTListView(IntPtr javaReference, JniHandleOwnership transfer) :
         	base(javaReference, transfer){
+        	mContext = Context;
     	}
 
 		
