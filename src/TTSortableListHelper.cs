@@ -134,7 +134,7 @@ namespace VelreVo
                                 Row = 0,
                                 Clicked = (sender1, e1) =>
                                 {
-                                    dlg.Hide();
+                                    dlg.Dismiss();
                                     // sender is the long-pressed row captured from the outer
                                     // lambda, not the menu item.
                                     MoveRow((TTAdapterData)sender, -1);
@@ -148,7 +148,7 @@ namespace VelreVo
                                 Row = 1,
                                 Clicked = (sender1, e1) =>
                                 {
-                                    dlg.Hide();
+                                    dlg.Dismiss();
                                     MoveRow((TTAdapterData)sender, +1);
                                 }
                             });
@@ -720,8 +720,8 @@ namespace VelreVo
                         addrRow.AccessoryView = accessoryView;
                         addrRow.Clicked = (sender1, e1) =>
                         {
-                            // Only spaces become '+'; other characters go into the URL unescaped.
-                            string address = values["adres"].Replace(" ", "+");
+                            // Escaped as URL data, with spaces as '+'.
+                            string address = Uri.EscapeDataString(values["adres"]).Replace("%20", "+");
                             string url = "http://maps.google.com/maps?q=" + address;
                             Intent i = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
                             this.StartActivity(i);
