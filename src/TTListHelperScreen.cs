@@ -29,6 +29,7 @@ namespace VelreVo
         public EditText finder_SearchBar;
         private OnSelected on_Select;
         private ProgressDialog progDialog;
+        private ProgressDialog searchDialog;
         private String SearchTerm;
         private bool infoReturn;
         private String custID;
@@ -159,7 +160,10 @@ namespace VelreVo
                             return;
                         }
                     }
-                    finder_SearchBar.OnKeyDown(e.KeyCode, e.Event);
+                    if (e.Event.Action.Equals(KeyEventActions.Up))
+                        finder_SearchBar.OnKeyUp(e.KeyCode, e.Event);
+                    else
+                        finder_SearchBar.OnKeyDown(e.KeyCode, e.Event);
                     return;
                 };
                 finder_SearchBar.TextChanged += delegate(object sender, TextChangedEventArgs e)
@@ -211,7 +215,10 @@ namespace VelreVo
                             return;
                         }
                     }
-                    finder_SearchBar.OnKeyDown(e.KeyCode, e.Event);
+                    if (e.Event.Action.Equals(KeyEventActions.Up))
+                        finder_SearchBar.OnKeyUp(e.KeyCode, e.Event);
+                    else
+                        finder_SearchBar.OnKeyDown(e.KeyCode, e.Event);
                     return;
                 };
 
@@ -255,8 +262,8 @@ namespace VelreVo
             this.listHelper_Table.Enabled = false;
             SetBottomBarEnabled(false);
 
-            this.progDialog = TTAsyncHelper.GetProgressDialog(this, TTLocaleHelper.getLocaleBase("search_INDICATOR"));
-            this.progDialog.Show();
+            this.searchDialog = TTAsyncHelper.GetProgressDialog(this, TTLocaleHelper.getLocaleBase("search_INDICATOR"));
+            this.searchDialog.Show();
 
             TTAsyncHelper.makeAsyncCall(this.searchList_Async, this.searchList_Complete);
         }
@@ -268,6 +275,9 @@ namespace VelreVo
         public void FilterList(String filterTerm)
         {
             TTListAdapter origDs = (TTListAdapter)listHelper_Table.Adapter;
+            // Nothing to filter before the first search has filled the list.
+            if (origDs == null)
+                return;
 
             // The first adapter seen is kept as the unfiltered source. Without this, each
             // keystroke would filter the previous result, and deleting characters could never
@@ -310,10 +320,12 @@ namespace VelreVo
         /// Maps a label to a section index from 0 to 35: digits map to 0–9, letters a–z to 10–35.
         /// Any other leading character is skipped and the next one is tried. For example "#Beta"
         /// skips '#' and returns 'b' - 97 + 10 = 11. A label with no letter or digit at all
-        /// eventually calls Substring(0, 1) on an empty string and throws.
+        /// goes in section 0.
         /// </summary>
         private int GetSectionNum(String label)
         {
+            if (label.Length == 0)
+                return 0;
             char firstChar = label.Substring(0, 1).ToLower()[0];
             if(firstChar - 97 >= 0 && firstChar - 97 <= 25)
             {
@@ -522,6 +534,7 @@ namespace VelreVo
             {
                 SetBottomBarEnabled(true);
                 listHelper_Table.Enabled = true;
+                this.finder_SearchBar.Enabled = true;
 
                 this.progDialog.Dismiss();
             });
@@ -641,7 +654,7 @@ namespace VelreVo
             this.RunOnUiThread(delegate
             {
                 SetBottomBarEnabled(true);
-                this.progDialog.Dismiss();
+                this.searchDialog.Dismiss();
                 listHelper_Table.Enabled = true;
             });
         }

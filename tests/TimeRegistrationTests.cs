@@ -43,8 +43,10 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// J11/J12 with hours and times (jan): Book with nothing chosen gives the incomplete-form
 		/// alert; the activity is found through favourites, "more" search and the filtered full
-		/// list, project and customer from favourites and the full list; date, hours, billable
-		/// hours and info are set; Book stores it, toasts and closes the screen.
+		/// list (which also shows a name with no letter or digit), project and customer from
+		/// favourites and the full list; date, hours, billable hours and info are set; Book stores
+		/// it, toasts and closes the screen. Typing a filter in a full list that never filled
+		/// (a name the server left null) does nothing.
 		/// </summary>
 		[Fact]
 		public void BookHoursThroughTheListHelper()
@@ -58,7 +60,10 @@ namespace VelreVo.Tests
 				string found = rig.Run("tap More", "type Search... ond");
 				Assert.Contains("Ondersteuning", found);
 				Assert.DoesNotContain("Overleg", found);
-				Assert.Contains("Reistijd", rig.Run("tap Full list"));
+				lock (rig.Server.Gate) rig.Server.Data.Activities.Add(new Srv.ListItem { Id = 106, Name = "---" });
+				string full = rig.Run("tap Full list");
+				Assert.Contains("Reistijd", full);
+				Assert.Contains(". ---", full);
 				string filtered = rig.Run("type Filter... ver");
 				Assert.Contains("Overleg", filtered);
 				Assert.DoesNotContain("Ontwikkeling", filtered);
@@ -79,6 +84,8 @@ namespace VelreVo.Tests
 					Assert.Equal(2.0, b.Facturen);
 					Assert.Null(b.Start);
 				}
+				lock (rig.Server.Gate) rig.Server.Data.Activities.Add(new Srv.ListItem { Id = 107, Name = null });
+				rig.Run("tap Book hours", "tap Activity", "tap More", "tap Full list", "type Filter... ver");
 			}
 		}
 
