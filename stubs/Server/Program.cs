@@ -196,8 +196,8 @@ namespace VelreVo.Server
             {
                 HttpListenerContext ctx;
                 try { ctx = l.GetContext(); } catch { return; }
-                string url = ctx.Request.RawUrl, body;
-                try { lock (Gate) body = Handle(url); }
+                string url = ctx.Request.RawUrl, form = new StreamReader(ctx.Request.InputStream).ReadToEnd(), body;
+                try { lock (Gate) body = Handle(url, form); }
                 catch (Exception ex) { body = Fail("Serverfout: " + ex.Message); }
                 Log?.Invoke(url + " -> " + (body.Length > 300 ? body.Substring(0, 300) + "..." : body));
                 byte[] bytes = Encoding.UTF8.GetBytes(body);
@@ -213,21 +213,20 @@ namespace VelreVo.Server
             }
         }
 
-        /// <summary>Answers one request line (path and raw query) with the reply body.</summary>
-        private string Handle(string rawUrl)
+        /// <summary>Answers one request line (path and raw query) and its form body (TTLogin's username and password) with the reply body.</summary>
+        private string Handle(string rawUrl, string form)
         {
             int q = rawUrl.IndexOf('?');
             string path = (q < 0 ? rawUrl : rawUrl.Substring(0, q)).TrimEnd('/');
             string name = path.Substring(path.LastIndexOf('/') + 1).ToLowerInvariant();
-            // Split on '&', then at the first '='; percent-decode as UTF-8 but keep '+'; the last occurrence wins.
+            // Query, then form: split on '&', then at the first '='; percent-decode as UTF-8 but keep '+'; the last occurrence wins.
             var p = new Args(StringComparer.OrdinalIgnoreCase);
-            if (q >= 0)
-                foreach (string pair in rawUrl.Substring(q + 1).Split('&'))
-                {
-                    if (pair == "") continue;
-                    int eq = pair.IndexOf('=');
-                    p[Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1));
-                }
+            foreach (string pair in ((q < 0 ? "" : rawUrl.Substring(q + 1)) + "&" + form).Split('&'))
+            {
+                if (pair == "") continue;
+                int eq = pair.IndexOf('=');
+                p[Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1));
+            }
 
             if (name == "ttgetversion") return Ok(new { version = Data.Version });
             if (name == "ttlogin") return Login(p);
