@@ -124,14 +124,24 @@ namespace VelreVo
             return reader;
         }
 
-        private static HttpWebResponse Request(string uri, int timeout)
+        /// <summary>
+        /// A GET, or with a body a POST of that body as form data (application/x-www-form-urlencoded).
+        /// </summary>
+        private static HttpWebResponse Request(string uri, int timeout, string body = null)
         {
             HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(uri);
             request.Timeout = timeout;
-            request.Method = "GET";
+            request.Method = body == null ? "GET" : "POST";
 
             try
             {
+                if (body != null)
+                {
+                    request.ContentType = "application/x-www-form-urlencoded";
+                    byte[] data = Encoding.UTF8.GetBytes(body);
+                    using (Stream stream = request.GetRequestStream())
+                        stream.Write(data, 0, data.Length);
+                }
                 return (HttpWebResponse)request.GetResponse();
             }
             catch (WebException wex)
@@ -190,10 +200,10 @@ namespace VelreVo
             }
         }
 
-        public static JsonObject MakeNoLogonJsonHttpRequest(string uri)
+        public static JsonObject MakeNoLogonJsonHttpRequest(string uri, string body = null)
         {
             StringBuilder sb = new StringBuilder();
-            HttpWebResponse response = Request(uri, getDefaultTimeOut());
+            HttpWebResponse response = Request(uri, getDefaultTimeOut(), body);
             StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
 
             string read;
@@ -271,10 +281,10 @@ namespace VelreVo
             }
         }
 
-        public static JsonObject MakeNoLogonJsonHttpRequest(string uri, int timeout)
+        public static JsonObject MakeNoLogonJsonHttpRequest(string uri, int timeout, string body = null)
         {
             StringBuilder sb = new StringBuilder();
-            HttpWebResponse response = Request(uri, timeout);
+            HttpWebResponse response = Request(uri, timeout, body);
             StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
 
             string read;

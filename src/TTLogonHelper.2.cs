@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Json;
 
@@ -16,12 +17,12 @@ namespace VelreVo
                     if (TTStorageHelper.currUsername == null || TTStorageHelper.currPassword == null)
                     {
                         // No logon info cached, use values from storage
-                        jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(TTWebserviceCallHelper.CallType + TTStorageHelper.GetFromStorage("server") + "/TTLogin?username=" + TTStorageHelper.GetFromStorage("username") + "&password=" + TTStorageHelper.GetFromStorage("password") + "&ver=" + 70300L + "&module=" + 17L);
+                        jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(TTWebserviceCallHelper.CallType + TTStorageHelper.GetFromStorage("server") + "/TTLogin?ver=" + 70300L + "&module=" + 17L, "username=" + Uri.EscapeDataString(TTStorageHelper.GetFromStorage("username")) + "&password=" + Uri.EscapeDataString(TTStorageHelper.GetFromStorage("password")));
                     }
                     else
                     {
                         // Logon info cached, use that
-                        jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(TTWebserviceCallHelper.CallType + TTStorageHelper.GetFromStorage("server") + "/TTLogin?username=" + TTStorageHelper.currUsername + "&password=" + TTStorageHelper.currPassword + "&ver=" + 70300L + "&module=" + 17L);
+                        jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(TTWebserviceCallHelper.CallType + TTStorageHelper.GetFromStorage("server") + "/TTLogin?ver=" + 70300L + "&module=" + 17L, "username=" + Uri.EscapeDataString(TTStorageHelper.currUsername) + "&password=" + Uri.EscapeDataString(TTStorageHelper.currPassword));
                     }
 
                     TTStorageHelper.empID = (int)jsObj["empid"];
@@ -45,7 +46,7 @@ namespace VelreVo
             {
                 try
                 {
-                    JsonObject jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(callType + server + "/TTLogin?username=" + username + "&password=" + password + "&ver=" + 70300L + "&module=" + 17L, timeout * 1000);
+                    JsonObject jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(callType + server + "/TTLogin?ver=" + 70300L + "&module=" + 17L, timeout * 1000, "username=" + Uri.EscapeDataString(username) + "&password=" + Uri.EscapeDataString(password));
                     TTStorageHelper.empID = (int)jsObj["empid"];
                     TTStorageHelper.token = (long)jsObj["token"];
                 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -77,14 +78,17 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// Job 3: a wrong stored password shows the server's message and the "not logged in" text;
 		/// once corrected, the logon at the next start shows just the buttons the user's rights
-		/// allow (anna: appointments only).
+		/// allow (anna, here with a username holding an "&": appointments only); the username and
+		/// password never appear in a request's address.
 		/// </summary>
 		[Fact]
 		public void StartLogsOnAndShowsTheButtonsTheRightsAllow()
 		{
 			using (var rig = new Rig())
 			{
-				string refused = rig.SetUp("anna", "fout");
+				List<string> requests = Requests(rig);
+				lock (rig.Server.Gate) rig.Server.Data.Employees.Single(x => x.Username == "anna").Username = "anna&co";
+				string refused = rig.SetUp("anna&co", "fout");
 				Assert.Contains("dialog: Log in", refused);
 				Assert.Contains(Refused, refused);
 				Assert.Contains(NotLoggedIn, rig.Run("tap Ok"));
@@ -100,6 +104,7 @@ namespace VelreVo.Tests
 				Assert.DoesNotContain("[Time registration]", main);
 				Assert.DoesNotContain("[Leave]", main);
 				Assert.DoesNotContain(NotLoggedIn, main);
+				lock (requests) Assert.DoesNotContain(requests, r => r.Contains("anna") || r.Contains("password"));
 			}
 		}
 
@@ -181,15 +186,18 @@ namespace VelreVo.Tests
 
 		/// <summary>
 		/// Job 7: Test settings with an empty server shows the incomplete-server alert, with a
-		/// wrong password the server's message, and with the right account a success toast.
+		/// wrong password the server's message, and with the right account (a username holding an
+		/// "&") a success toast; the username and password never appear in a request's address.
 		/// </summary>
 		[Fact]
 		public void TestSettingsReportsTheOutcome()
 		{
 			using (var rig = new Rig())
 			{
+				List<string> requests = Requests(rig);
+				lock (rig.Server.Gate) rig.Server.Data.Employees.Single(x => x.Username == "kees").Username = "kees&co";
 				rig.Run("tap Ok");
-				rig.Enter("Username", "kees");
+				rig.Enter("Username", "kees&co");
 				rig.Enter("Password", "fout");
 				Assert.Contains("Please enter a server address.", rig.Run("tap Test settings"));
 				rig.Run("tap Ok");
@@ -199,6 +207,7 @@ namespace VelreVo.Tests
 				Assert.DoesNotContain("toast:", rig.Screen);
 				rig.Enter("Password", "uren");
 				Assert.Contains("toast: The connection settings are correct.", rig.Run("tap Test settings"));
+				lock (requests) Assert.DoesNotContain(requests, r => r.Contains("kees") || r.Contains("password"));
 			}
 		}
 
@@ -350,6 +359,14 @@ namespace VelreVo.Tests
 		{
 			XDocument prefs = XDocument.Load(Path.Combine(rig.DataDir, "shared_prefs", "default.xml"));
 			return prefs.Root.Elements("string").Single(e => (string)e.Attribute("name") == key).Value;
+		}
+
+		/// <summary>The addresses of the requests the server gets from now on.</summary>
+		static List<string> Requests(Rig rig)
+		{
+			var requests = new List<string>();
+			rig.Server.Log = r => { lock (requests) requests.Add(r.Substring(0, r.IndexOf(" -> "))); };
+			return requests;
 		}
 
 		static int Sessions(Rig rig)
