@@ -581,7 +581,9 @@ namespace VelreVo
                 this.pid.Dismiss();
             });
 
-            if (!e.Cancelled)
+            // A test that threw anything other than a TTWebServiceException (a cleared timeout, for
+            // example) did not pass either, so it shows no success toast.
+            if (!e.Cancelled && e.Error == null)
             {
                 this.RunOnUiThread(() =>
                     {

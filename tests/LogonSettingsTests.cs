@@ -187,7 +187,8 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// Job 7: Test settings with an empty server shows the incomplete-server alert, with a
 		/// wrong password the server's message, and with the right account (a username holding an
-		/// "&") a success toast; the username and password never appear in a request's address.
+		/// "&") a success toast, but none once the timeout is cleared; the username and password
+		/// never appear in a request's address.
 		/// </summary>
 		[Fact]
 		public void TestSettingsReportsTheOutcome()
@@ -207,6 +208,7 @@ namespace VelreVo.Tests
 				Assert.DoesNotContain("toast:", rig.Screen);
 				rig.Enter("Password", "uren");
 				Assert.Contains("toast: The connection settings are correct.", rig.Run("tap Test settings"));
+				Assert.DoesNotContain("toast:", rig.Run("hold Timeout", "tap Yes", "tap Test settings"));
 				lock (requests) Assert.DoesNotContain(requests, r => r.Contains("kees") || r.Contains("password"));
 			}
 		}
