@@ -95,17 +95,16 @@ namespace VelreVo
                     }
 
                     // In All mode, either a duration or a start time must be given. Both empty is
-                    // rejected.
+                    // rejected; an empty duration leaves BookHours out of the address.
                     if (prms.hours.CompareTo("") == 0 && prms.fromTime.CompareTo("") == 0) { throw new TTValueMissingException("HoursFromTime"); }
-                    customHours = TTDateHelper.TTTimeStringToDecFloat(prms.hours);
+                    if (prms.hours.CompareTo("") != 0) { customHours = TTDateHelper.TTTimeStringToDecFloat(prms.hours); }
                 }
             }
             catch (FormatException fe)
             {
-                // A FormatException from any parse drops the duration, so BookHours is left out of
-                // the address. Millisecond values that were assigned before the failing parse keep
-                // their values and are still sent.
-                customHours = -1;
+                // A date, time or duration that does not parse stops the booking like a missing
+                // value, so nothing is sent.
+                throw new TTValueMissingException(fe.Message);
             }
 
             StringBuilder _parameters = new StringBuilder(CallType + TTStorageHelper.GetFromStorage("server") + "/ttbookhours?empid=" + TTStorageHelper.empID + "&actid=" + prms.actId + "&bookdate=" + dateMilis);
@@ -215,12 +214,12 @@ namespace VelreVo
                         toMilis = TTDateHelper.DateTimeToMilis(_t);
                     }
                     if (prms.hours.CompareTo("") == 0 && prms.fromTime.CompareTo("") == 0) { throw new TTValueMissingException("HoursFromTime"); }
-                    customHours = TTDateHelper.TTTimeStringToDecFloat(prms.hours);
+                    if (prms.hours.CompareTo("") != 0) { customHours = TTDateHelper.TTTimeStringToDecFloat(prms.hours); }
                 }
             }
             catch (FormatException fe)
             {
-                customHours = -1;
+                throw new TTValueMissingException(fe.Message);
             }
 
             // weekid and bookid are always added here, even when they are empty strings.

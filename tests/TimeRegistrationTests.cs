@@ -148,7 +148,8 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// J11/J15/J16 with from/to times (piet): a booking made with times shows under its day;
 		/// opening it shows each time row once, an edited time is saved; Delete asks first,
-		/// then the booking is gone from the list and the server.
+		/// then the booking is gone from the list and the server. Booking or saving with the
+		/// date and from time cleared gives the incomplete-form alert.
 		/// </summary>
 		[Fact]
 		public void ChronologyBookingIsEditedAndDeleted()
@@ -158,7 +159,8 @@ namespace VelreVo.Tests
 				rig.SetUp("piet", "geheim");
 				DateTime thursday = rig.Server.BaseMonday.AddDays(3);
 				rig.Run("tap Time registration", "tap Book hours", "tap Project", "tap Webwinkel");
-				rig.Run("tap Date", "set date1 " + thursday.ToString("yyyy-MM-dd"), "tap Set");
+				Assert.Contains("Please fill in all required fields.", rig.Run("hold Date", "tap Yes", "tap Book"));
+				rig.Run("tap Ok", "tap Date", "set date1 " + thursday.ToString("yyyy-MM-dd"), "tap Set");
 				rig.Run("tap From", "set time1 08:00", "tap Set", "tap To", "set time1 09:30", "tap Set");
 				Assert.Contains("toast: Hours booked.", rig.Run("tap Book"));
 				string list = rig.Run("tap Booking list");
@@ -169,7 +171,8 @@ namespace VelreVo.Tests
 				string form = rig.Run("tap 08:00");
 				Assert.Single(form.Split('\n'), l => l.Contains(". From"));
 				Assert.Contains("[Save] [Delete]", form);
-				list = rig.Run("tap From", "set time1 07:30", "tap Set", "tap Save");
+				Assert.Contains("Please fill in all required fields.", rig.Run("hold Date", "tap Yes", "hold From", "tap Yes", "tap Save"));
+				list = rig.Run("tap Ok", "back", "tap 08:00", "tap From", "set time1 07:30", "tap Set", "tap Save");
 				Assert.Contains("toast: Hours booked.", list);
 				Assert.Contains("Webwinkel | Hours: 02:00 (07:30 - 09:30)", list);
 				lock (rig.Server.Gate)
