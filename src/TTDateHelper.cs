@@ -187,11 +187,12 @@ namespace VelreVo
 
         /// <summary>
         /// Decimal hours to "HH:mm": 7.75 gives "07:45" and 12.5 gives "12:30". Hours of 100 or
-        /// more are written in full.
+        /// more are written in full. The hours are rounded to two decimals first, so 7.999 gives
+        /// "08:00".
         /// </summary>
         public static string DecFloatToTTTimeString(float time)
         {
-            double d_time = time;
+            double d_time = Math.Round(time, 2);
             double d_fraction = GetFraction(d_time);
 
             StringBuilder t_timeString = new StringBuilder();
@@ -217,7 +218,7 @@ namespace VelreVo
             // With zeroEmpty set, 0 gives an empty string instead of "00:00".
             if (!zeroEmpty || time != 0.0)
             {
-                double d_time = time;
+                double d_time = Math.Round(time, 2);
                 double d_fraction = GetFraction(d_time);
 
                 StringBuilder t_timeString = new StringBuilder();

@@ -83,8 +83,9 @@ namespace VelreVo.Tests
 		}
 
 		/// <summary>
-		/// J13: the week's list has seven day headers with day totals, each booking's row and
-		/// the week total and status in the prompt; previous/next week by menu and by swipe.
+		/// J13: the week's list has seven day headers with day totals, each booking's row (3.999
+		/// hours shown as 04:00) and the week total and status in the prompt; previous/next week
+		/// by menu and by swipe.
 		/// </summary>
 		[Fact]
 		public void WeekListShowsDaysTotalsAndStatusAndTurnsWeeks()
@@ -93,6 +94,7 @@ namespace VelreVo.Tests
 			{
 				rig.SetUp("jan", "welkom");
 				DateTime monday = rig.Server.BaseMonday;
+				lock (rig.Server.Gate) rig.Server.Bookings.Single(b => b.Id == 9004).Hours = 3.999;
 				string week = rig.Run("tap Time registration", "tap Booking list");
 				Assert.Contains("(6:15, editing)", week);
 				Assert.Contains("-- Mon " + monday.ToShortDateString() + " (6:15) --", week);
