@@ -20,7 +20,7 @@ using Android.Text.Format;
 
 namespace VelreVo
 {
-    [Activity(Label = "SettingHelper", WindowSoftInputMode = SoftInput.AdjustResize,  ConfigurationChanges = ConfigChanges.Orientation)]
+    [Activity(Label = "SettingHelper", WindowSoftInputMode = SoftInput.AdjustResize,  ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class TTSettingHelperScreen : TTActivity
     {
         private ITTComponent SettingComp;
@@ -56,7 +56,7 @@ namespace VelreVo
 
             // The parameters come from a shared static slot, which is cleared at once so a later
             // screen can't pick up stale settings. Recreating this activity would find the slot
-            // null.
+            // null, so a rotation (orientation and screen size) does not recreate it.
             TTSettingHelperParameters settingData = (TTSettingHelperParameters)TTActivityParameterHolder.Parameter;
             TTActivityParameterHolder.Parameter = null;
             this.OnCompleted = settingData.onComplete;
