@@ -187,8 +187,8 @@ namespace VelreVo
             datePicker.Id = 9120;
             datePicker.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
 
-            // PreDate.Month is 1-based while the picker's month argument is 0-based, as the +1 in
-            // DateChanged shows; Init gets no listener because DateChanged is wired below.
+            // TTDatePicker.Init takes the 1-based PreDate.Month and hands the picker the 0-based
+            // month; with no listener the picker reports to itself, which raises DateChanged below.
             datePicker.Init(PreDate.Year, PreDate.Month, PreDate.Day, null);
             TextView dateTextView = new TextView(this);
             RelativeLayout.LayoutParams dateTextViewParams = new RelativeLayout.LayoutParams(-2, -2);
