@@ -19,6 +19,7 @@ namespace VelreVo
 
             // GetEntry returns null when the entry is absent, so ze.Time would then throw.
             ZipEntry ze = z.GetEntry("classes.dex");
+            z.Close();
 
             long buildTime_java = ze.Time;
             DateTime buildTime_dt = TTDateHelper.JavaTimeStampToDateTime(buildTime_java);

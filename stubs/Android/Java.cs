@@ -54,6 +54,9 @@ namespace Java.Util.Zip
 
         /// <summary>The entry, or null when the zip holds no entry of that name.</summary>
         public ZipEntry GetEntry(string name) => entries.TryGetValue(name, out var e) ? e : null;
+
+        /// <summary>Nothing to release: the entry list was read and the file closed at construction.</summary>
+        public void Close() { }
     }
 
     /// <summary>One zip entry; Time is its modification time in milliseconds since the epoch.</summary>
