@@ -276,9 +276,9 @@ namespace VelreVo
             _secText.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
             _secText.Text = PreText;
             _secText.SetSingleLine(true);
-            // Turns off keyboard suggestions so the typed secret isn't offered or learned as a
-            // suggestion; the transformation below masks the characters.
-            _secText.InputType = Android.Text.InputTypes.TextFlagNoSuggestions;
+            // A text field with keyboard suggestions turned off, so the typed secret isn't offered
+            // or learned as a suggestion; the transformation below masks the characters.
+            _secText.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextFlagNoSuggestions;
             _secText.TransformationMethod = new Android.Text.Method.PasswordTransformationMethod();
            
 

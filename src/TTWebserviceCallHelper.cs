@@ -433,7 +433,7 @@ namespace VelreVo
 
             JsonObject _c = TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetappointmentdetails?appointmentid=" + prms.appointId + "&funcid=" + prms.functionId + "&empid=" + prms.empId + "&date=" + TTDateHelper.DateTimeToMilis(prms.date));
 
-            if (_c.ContainsKey("agenda"))
+            if (_c.ContainsKey("agenda") && _c["agenda"].Count > 0)
             {
                 // Only the first entry of the "agenda" array is returned, even when the reply
                 // contains several.
