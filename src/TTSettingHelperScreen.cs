@@ -20,7 +20,7 @@ using Android.Text.Format;
 
 namespace VelreVo
 {
-    [Activity(Label = "SettingHelper", WindowSoftInputMode = SoftInput.AdjustResize,  ConfigurationChanges = ConfigChanges.Orientation)]
+    [Activity(Label = "SettingHelper", WindowSoftInputMode = SoftInput.AdjustResize,  ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class TTSettingHelperScreen : TTActivity
     {
         private ITTComponent SettingComp;
@@ -56,7 +56,7 @@ namespace VelreVo
 
             // The parameters come from a shared static slot, which is cleared at once so a later
             // screen can't pick up stale settings. Recreating this activity would find the slot
-            // null.
+            // null, so a rotation (orientation and screen size) does not recreate it.
             TTSettingHelperParameters settingData = (TTSettingHelperParameters)TTActivityParameterHolder.Parameter;
             TTActivityParameterHolder.Parameter = null;
             this.OnCompleted = settingData.onComplete;
@@ -187,8 +187,8 @@ namespace VelreVo
             datePicker.Id = 9120;
             datePicker.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
 
-            // PreDate.Month is 1-based while the picker's month argument is 0-based, as the +1 in
-            // DateChanged shows; Init gets no listener because DateChanged is wired below.
+            // TTDatePicker.Init takes the 1-based PreDate.Month and hands the picker the 0-based
+            // month; with no listener the picker reports to itself, which raises DateChanged below.
             datePicker.Init(PreDate.Year, PreDate.Month, PreDate.Day, null);
             TextView dateTextView = new TextView(this);
             RelativeLayout.LayoutParams dateTextViewParams = new RelativeLayout.LayoutParams(-2, -2);
@@ -276,9 +276,9 @@ namespace VelreVo
             _secText.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
             _secText.Text = PreText;
             _secText.SetSingleLine(true);
-            // Turns off keyboard suggestions so the typed secret isn't offered or learned as a
-            // suggestion; the transformation below masks the characters.
-            _secText.InputType = Android.Text.InputTypes.TextFlagNoSuggestions;
+            // A text field with keyboard suggestions turned off, so the typed secret isn't offered
+            // or learned as a suggestion; the transformation below masks the characters.
+            _secText.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextFlagNoSuggestions;
             _secText.TransformationMethod = new Android.Text.Method.PasswordTransformationMethod();
            
 

@@ -90,8 +90,9 @@ namespace VelreVo.Tests
 		}
 
 		/// <summary>
-		/// J13: the week's list has seven day headers with day totals, each booking's row and
-		/// the week total and status in the prompt; previous/next week by menu and by swipe.
+		/// J13: the week's list has seven day headers with day totals, each booking's row (3.999
+		/// hours shown as 04:00) and the week total and status in the prompt; previous/next week
+		/// by menu and by swipe.
 		/// </summary>
 		[Fact]
 		public void WeekListShowsDaysTotalsAndStatusAndTurnsWeeks()
@@ -100,6 +101,7 @@ namespace VelreVo.Tests
 			{
 				rig.SetUp("jan", "welkom");
 				DateTime monday = rig.Server.BaseMonday;
+				lock (rig.Server.Gate) rig.Server.Bookings.Single(b => b.Id == 9004).Hours = 3.999;
 				string week = rig.Run("tap Time registration", "tap Booking list");
 				Assert.Contains("(6:15, editing)", week);
 				Assert.Contains("-- Mon " + monday.ToShortDateString() + " (6:15) --", week);
@@ -155,7 +157,8 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// J11/J15/J16 with from/to times (piet): a booking made with times shows under its day;
 		/// opening it shows each time row once, an edited time is saved; Delete asks first,
-		/// then the booking is gone from the list and the server.
+		/// then the booking is gone from the list and the server. Booking or saving with the
+		/// date and from time cleared gives the incomplete-form alert.
 		/// </summary>
 		[Fact]
 		public void ChronologyBookingIsEditedAndDeleted()
@@ -165,7 +168,8 @@ namespace VelreVo.Tests
 				rig.SetUp("piet", "geheim");
 				DateTime thursday = rig.Server.BaseMonday.AddDays(3);
 				rig.Run("tap Time registration", "tap Book hours", "tap Project", "tap Webwinkel");
-				rig.Run("tap Date", "set date1 " + thursday.ToString("yyyy-MM-dd"), "tap Set");
+				Assert.Contains("Please fill in all required fields.", rig.Run("hold Date", "tap Yes", "tap Book"));
+				rig.Run("tap Ok", "tap Date", "set date1 " + thursday.ToString("yyyy-MM-dd"), "tap Set");
 				rig.Run("tap From", "set time1 08:00", "tap Set", "tap To", "set time1 09:30", "tap Set");
 				Assert.Contains("toast: Hours booked.", rig.Run("tap Book"));
 				string list = rig.Run("tap Booking list");
@@ -176,7 +180,8 @@ namespace VelreVo.Tests
 				string form = rig.Run("tap 08:00");
 				Assert.Single(form.Split('\n'), l => l.Contains(". From"));
 				Assert.Contains("[Save] [Delete]", form);
-				list = rig.Run("tap From", "set time1 07:30", "tap Set", "tap Save");
+				Assert.Contains("Please fill in all required fields.", rig.Run("hold Date", "tap Yes", "hold From", "tap Yes", "tap Save"));
+				list = rig.Run("tap Ok", "back", "tap 08:00", "tap From", "set time1 07:30", "tap Set", "tap Save");
 				Assert.Contains("toast: Hours booked.", list);
 				Assert.Contains("Webwinkel | Hours: 02:00 (07:30 - 09:30)", list);
 				lock (rig.Server.Gate)
