@@ -191,7 +191,7 @@ namespace VelreVo
 			//call
 			TTWebserviceCallHelper.SignInCall();
 		 }
-		 catch (TTWebServiceException ex) {  
+		 catch (System.Exception ex) {  
 			//exception/fail
 			RunOnUiThread(() => { 
 				//popup message
@@ -237,7 +237,7 @@ namespace VelreVo
 			//call
 			TTWebserviceCallHelper.SignOutCall();
 		 }
-		 catch (TTWebServiceException ex) {  
+		 catch (System.Exception ex) {  
 			// The alert is raised on the UI thread because this catch block runs on the worker
 			// thread.
 			RunOnUiThread(() => { 

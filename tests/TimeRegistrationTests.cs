@@ -2,6 +2,9 @@ extern alias server;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
 using Android.App;
 using Xunit;
 using Srv = server::VelreVo.Server;
@@ -20,7 +23,7 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// J9/J10: clock in and out each ask first (No records nothing), the server records them
 		/// and the success toast shows; clocking out twice gives the server's refusal in an alert
-		/// titled after the button, with no toast.
+		/// titled after the button, with no toast; so does a reply that is no JSON, for each.
 		/// </summary>
 		[Fact]
 		public void ClockInAndOutAfterConfirming()
@@ -37,6 +40,15 @@ namespace VelreVo.Tests
 				Assert.DoesNotContain("toast", screen);
 				lock (rig.Server.Gate)
 					Assert.Equal(new[] { true, false }, rig.Server.Signs.Where(s => s.EmpId == 42).Select(s => s.In));
+				using (AnswerWithAPage(rig))
+				{
+					screen = rig.Run("tap Ok", "tap Sign in", "tap Yes");
+					Assert.Contains("--- dialog: Sign in ---", screen);
+					Assert.DoesNotContain("toast", screen);
+					screen = rig.Run("tap Ok", "tap Sign off", "tap Yes");
+					Assert.Contains("--- dialog: Sign off ---", screen);
+					Assert.DoesNotContain("toast", screen);
+				}
 			}
 		}
 
@@ -215,6 +227,24 @@ namespace VelreVo.Tests
 				Assert.Contains("--- dialog: Week status ---", rig.Run("tap Week options", "tap Submit week"));
 				Assert.Equal(0, status());
 			}
+		}
+
+		/// <summary>
+		/// Stops the web service replacement and answers every call on its address with a page
+		/// that is no JSON, as another web server or a proxy would.
+		/// </summary>
+		static IDisposable AnswerWithAPage(Rig rig)
+		{
+			rig.Server.Stop();
+			var page = new HttpListener();
+			page.Prefixes.Add("http://" + rig.Address + "/");
+			page.Start();
+			new Thread(() =>
+			{
+				try { for (;;) { HttpListenerResponse r = page.GetContext().Response; r.OutputStream.Write(Encoding.UTF8.GetBytes("Service unavailable")); r.Close(); } }
+				catch (Exception) { }
+			}) { IsBackground = true }.Start();
+			return page;
 		}
 
 		#endregion
