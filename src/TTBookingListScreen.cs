@@ -354,7 +354,7 @@ namespace VelreVo
                     bookingList_ListAdapter.NotifyDataSetChanged();
 	            });
 			}
-			catch (TTWebServiceException ex)
+			catch (Exception ex)
 			{
 				RunOnUiThread(() =>
 		        {
@@ -363,8 +363,11 @@ namespace VelreVo
 				
 				e.Cancel = true;
 				
-				// After an error the list is replaced with an empty adapter, so bookings from the
-				// week shown before are not left on screen under the new date.
+				// After an error the list is replaced with an empty adapter and the week's id and
+				// status are dropped, so neither the bookings nor a status change of the week shown
+				// before are taken for the new date.
+				weekId = 0;
+				weekStatus = null;
 				source = new List<TTBookingListData>();
 				RunOnUiThread(() =>
 		        {
@@ -400,7 +403,7 @@ namespace VelreVo
             {
                 TTWebserviceCallHelper.SetWeekStatusCall(weekId, changeWeekState);
             }
-            catch (TTWebServiceException ex)
+            catch (Exception ex)
             {
 				RunOnUiThread(() =>
 		        {

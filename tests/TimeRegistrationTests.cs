@@ -200,7 +200,8 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// J17: the week options submit the week (read-only bookings, no Add) and reopen it, the
 		/// server's status follows; a new week gets the empty-week message; a refused change
-		/// shows the server's message titled "Week status".
+		/// shows the server's message titled "Week status", and so does a reply that is no JSON,
+		/// which keeps the status; a week whose list failed to load offers no status change.
 		/// </summary>
 		[Fact]
 		public void SubmitAndReopenTheWeek()
@@ -226,6 +227,13 @@ namespace VelreVo.Tests
 				lock (rig.Server.Gate) rig.Server.Bookings.RemoveAll(b => b.EmpId == 42 && b.Day >= 0 && b.Day < 7);
 				Assert.Contains("--- dialog: Week status ---", rig.Run("tap Week options", "tap Submit week"));
 				Assert.Equal(0, status());
+				using (AnswerWithAPage(rig))
+				{
+					string failed = rig.Run("tap Ok", "tap Week options", "tap Submit week");
+					Assert.Contains("--- dialog: Week status ---", failed);
+					Assert.Contains(", editing)", failed);
+					Assert.Contains("The status of this week cannot be changed.", rig.Run("tap Ok", "menu Previous week", "tap Ok", "tap Week options"));
+				}
 			}
 		}
 
