@@ -450,7 +450,7 @@ namespace VelreVo
 
                 e.Cancel = true;
             }
-            catch (Exception) { e.Cancel = true; }
+            catch (Exception ex) { RunOnUiThread(() => TTMessageHelper.popSimpleAlert(ex.Message, TTLocaleHelper.getLocaleBase("bookingList_Label"))); e.Cancel = true; }
         }
 
 		private void bookDetails_Complete(object sender, RunWorkerCompletedEventArgs e)
