@@ -899,8 +899,9 @@ namespace VelreVo
                 return;
 
             }
-            catch (Exception) //webservice can't be reached
+            catch (Exception ex) //webservice can't be reached
             {
+                this.RunOnUiThread(() => TTMessageHelper.popSimpleAlert(ex.Message, TTLocaleHelper.getLocaleBase("bookHour_Label")));
                 e.Cancel = true;
                 return;
             }
@@ -989,8 +990,9 @@ namespace VelreVo
                 return;
 
             }
-            catch (Exception) //webservice can't be reached
+            catch (Exception ex) //webservice can't be reached
             {
+                this.RunOnUiThread(() => TTMessageHelper.popSimpleAlert(ex.Message, TTLocaleHelper.getLocaleBase("bookHour_Label")));
                 e.Cancel = true;
                 return;
             }
@@ -1045,8 +1047,9 @@ namespace VelreVo
 
             }
            
-            catch (Exception) //webservice can't be reached
+            catch (Exception ex) //webservice can't be reached
             {
+                this.RunOnUiThread(() => TTMessageHelper.popSimpleAlert(ex.Message, TTLocaleHelper.getLocaleBase("bookHour_Label")));
                 e.Cancel = true;
                 return;
             }
