@@ -55,8 +55,9 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// J11/J12 with hours and times (jan): Book with nothing chosen gives the incomplete-form
 		/// alert; the activity is found through favourites, "more" search and the filtered full
-		/// list, project and customer from favourites and the full list; date, hours, billable
-		/// hours and info are set; Book stores it, toasts and closes the screen.
+		/// list, project and customer from favourites and the full list; date (after clearing it),
+		/// hours, billable hours and info are set; Book stores it, toasts and closes the screen.
+		/// With the project row hidden, the time switch opens From and To right below it.
 		/// </summary>
 		[Fact]
 		public void BookHoursThroughTheListHelper()
@@ -75,7 +76,7 @@ namespace VelreVo.Tests
 				Assert.Contains("Overleg", filtered);
 				Assert.DoesNotContain("Ontwikkeling", filtered);
 				rig.Run("tap Overleg", "tap Project", "tap Webwinkel", "tap Customer", "tap More", "tap Full list", "tap Gemeente Zeist");
-				rig.Run("tap Date", "set date1 " + wednesday.ToString("yyyy-MM-dd"), "tap Set");
+				rig.Run("hold Date", "tap Yes", "tap Date", "set date1 " + wednesday.ToString("yyyy-MM-dd"), "tap Set");
 				rig.Run("tap Hours", "set time1 02:30", "tap Set", "tap Billable hours", "set time1 02:00", "tap Set");
 				Assert.Contains("Info | Demo", rig.Run("tap Info", "type edit1 Demo", "tap Done"));
 				Assert.Contains("Customer | Gemeente Zeist", rig.Screen);
@@ -91,6 +92,13 @@ namespace VelreVo.Tests
 					Assert.Equal(2.0, b.Facturen);
 					Assert.Null(b.Start);
 				}
+
+				lock (rig.Server.Gate) rig.Server.Data.Employees[0].Toonboekopties["proj"] = 0;
+				rig.Restart();
+				string times = rig.Run("tap Time registration", "tap Book hours", "set Start and end time on");
+				Assert.Contains("5. Start and end time | [ON]", times);
+				Assert.Contains("6. From", times);
+				Assert.Contains("8. Billable hours", times);
 			}
 		}
 
