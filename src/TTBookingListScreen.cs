@@ -16,10 +16,10 @@ using Android.Widget;
 namespace VelreVo
 {
 	/// <summary>
-	/// Orientation is declared as handled here, so rotating the device does not recreate the
-	/// activity and the shown week, status and open dialogs survive the rotation.
+	/// Orientation and screen size are declared as handled here, so rotating the device does not
+	/// recreate the activity and the shown week, status and open dialogs survive the rotation.
 	/// </summary>
-	[Activity (Label = "TTBookingListScreen", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation)]			
+	[Activity (Label = "TTBookingListScreen", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]			
 	public class TTBookingListScreen : TTActivity
 	{
 	    private ProgressDialog pid;

@@ -12,10 +12,10 @@ namespace VelreVo
 	using Android.Widget;
 		
 	/// <summary>
-	/// Declaring orientation changes here stops Android recreating the activity on rotation, so a
-	/// progress dialog and a running sign-in or sign-off are not lost with it.
+	/// Declaring orientation and screen-size changes here stops Android recreating the activity on
+	/// rotation, so a progress dialog and a running sign-in or sign-off are not lost with it.
 	/// </summary>
-	[Activity( Label = "TimeRegisterScreen", ConfigurationChanges=Android.Content.PM.ConfigChanges.Orientation ) ]
+	[Activity( Label = "TimeRegisterScreen", ConfigurationChanges=Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize ) ]
 	public class TTTimeRegisterScreen : TTActivity
 	{ 
 		ProgressDialog pid;
