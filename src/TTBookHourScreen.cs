@@ -15,7 +15,7 @@ using Android.Text.Format;
 
 namespace VelreVo
 {
-    [Activity(Label = "BookHourScreen",ConfigurationChanges=Android.Content.PM.ConfigChanges.KeyboardHidden)]
+    [Activity(Label = "BookHourScreen",ConfigurationChanges=Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
     public class TTBookHourScreen : TTActivity
     {
         private TTListView bookhour_listview;
