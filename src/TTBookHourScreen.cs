@@ -228,8 +228,8 @@ namespace VelreVo
                 if (this.editMode)
                 {
                     // date_Row.Value is the short date string that putSetting set, so it parses in
-                    // the same culture.
-                    DateTime _date = DateTime.Parse(date_Row.Value);
+                    // the same culture. A cleared date keeps the week of the booking's own date.
+                    DateTime _date = date_Row.Value.CompareTo("") != 0 ? DateTime.Parse(date_Row.Value) : preset.date;
                     DateTime firstDOW = TTDateHelper.GetFirstDayOfWeek(_date);
 
                     DateTime lastDOW = TTDateHelper.GetLastDayOfWeek(_date);

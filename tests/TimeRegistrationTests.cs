@@ -167,7 +167,8 @@ namespace VelreVo.Tests
 
 		/// <summary>
 		/// J11/J15/J16 with from/to times (piet): a booking made with times shows under its day;
-		/// opening it shows each time row once, an edited time is saved; Delete asks first,
+		/// opening it shows each time row once, a cleared date is picked again within the week,
+		/// an edited time is saved; Delete asks first,
 		/// then the booking is gone from the list and the server.
 		/// </summary>
 		[Fact]
@@ -189,6 +190,7 @@ namespace VelreVo.Tests
 				string form = rig.Run("tap 08:00");
 				Assert.Single(form.Split('\n'), l => l.Contains(". From"));
 				Assert.Contains("[Save] [Delete]", form);
+				rig.Run("hold Date", "tap Yes", "tap Date", "set date1 " + thursday.ToString("yyyy-MM-dd"), "tap Set");
 				list = rig.Run("tap From", "set time1 07:30", "tap Set", "tap Save");
 				Assert.Contains("toast: Hours booked.", list);
 				Assert.Contains("Webwinkel | Hours: 02:00 (07:30 - 09:30)", list);
