@@ -15,7 +15,7 @@ using Android.Text.Format;
 
 namespace VelreVo
 {
-    [Activity(Label = "BookHourScreen",ConfigurationChanges=Android.Content.PM.ConfigChanges.KeyboardHidden)]
+    [Activity(Label = "BookHourScreen",ConfigurationChanges=Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
     public class TTBookHourScreen : TTActivity
     {
         private TTListView bookhour_listview;
@@ -228,8 +228,8 @@ namespace VelreVo
                 if (this.editMode)
                 {
                     // date_Row.Value is the short date string that putSetting set, so it parses in
-                    // the same culture.
-                    DateTime _date = DateTime.Parse(date_Row.Value);
+                    // the same culture. A cleared date keeps the week of the booking's own date.
+                    DateTime _date = date_Row.Value.CompareTo("") != 0 ? DateTime.Parse(date_Row.Value) : preset.date;
                     DateTime firstDOW = TTDateHelper.GetFirstDayOfWeek(_date);
 
                     DateTime lastDOW = TTDateHelper.GetLastDayOfWeek(_date);
@@ -899,8 +899,9 @@ namespace VelreVo
                 return;
 
             }
-            catch (Exception) //webservice can't be reached
+            catch (Exception ex) //webservice can't be reached
             {
+                this.RunOnUiThread(() => TTMessageHelper.popSimpleAlert(ex.Message, TTLocaleHelper.getLocaleBase("bookHour_Label")));
                 e.Cancel = true;
                 return;
             }
@@ -989,8 +990,9 @@ namespace VelreVo
                 return;
 
             }
-            catch (Exception) //webservice can't be reached
+            catch (Exception ex) //webservice can't be reached
             {
+                this.RunOnUiThread(() => TTMessageHelper.popSimpleAlert(ex.Message, TTLocaleHelper.getLocaleBase("bookHour_Label")));
                 e.Cancel = true;
                 return;
             }
@@ -1045,8 +1047,9 @@ namespace VelreVo
 
             }
            
-            catch (Exception) //webservice can't be reached
+            catch (Exception ex) //webservice can't be reached
             {
+                this.RunOnUiThread(() => TTMessageHelper.popSimpleAlert(ex.Message, TTLocaleHelper.getLocaleBase("bookHour_Label")));
                 e.Cancel = true;
                 return;
             }

@@ -16,10 +16,10 @@ using Android.Widget;
 namespace VelreVo
 {
 	/// <summary>
-	/// Orientation is declared as handled here, so rotating the device does not recreate the
-	/// activity and the shown week, status and open dialogs survive the rotation.
+	/// Orientation and screen size are declared as handled here, so rotating the device does not
+	/// recreate the activity and the shown week, status and open dialogs survive the rotation.
 	/// </summary>
-	[Activity (Label = "TTBookingListScreen", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation)]			
+	[Activity (Label = "TTBookingListScreen", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]			
 	public class TTBookingListScreen : TTActivity
 	{
 	    private ProgressDialog pid;
@@ -354,7 +354,7 @@ namespace VelreVo
                     bookingList_ListAdapter.NotifyDataSetChanged();
 	            });
 			}
-			catch (TTWebServiceException ex)
+			catch (Exception ex)
 			{
 				RunOnUiThread(() =>
 		        {
@@ -363,8 +363,11 @@ namespace VelreVo
 				
 				e.Cancel = true;
 				
-				// After an error the list is replaced with an empty adapter, so bookings from the
-				// week shown before are not left on screen under the new date.
+				// After an error the list is replaced with an empty adapter and the week's id and
+				// status are dropped, so neither the bookings nor a status change of the week shown
+				// before are taken for the new date.
+				weekId = 0;
+				weekStatus = null;
 				source = new List<TTBookingListData>();
 				RunOnUiThread(() =>
 		        {
@@ -400,7 +403,7 @@ namespace VelreVo
             {
                 TTWebserviceCallHelper.SetWeekStatusCall(weekId, changeWeekState);
             }
-            catch (TTWebServiceException ex)
+            catch (Exception ex)
             {
 				RunOnUiThread(() =>
 		        {
@@ -447,7 +450,7 @@ namespace VelreVo
 
                 e.Cancel = true;
             }
-            catch (Exception) { e.Cancel = true; }
+            catch (Exception ex) { RunOnUiThread(() => TTMessageHelper.popSimpleAlert(ex.Message, TTLocaleHelper.getLocaleBase("bookingList_Label"))); e.Cancel = true; }
         }
 
 		private void bookDetails_Complete(object sender, RunWorkerCompletedEventArgs e)

@@ -2,6 +2,9 @@ extern alias server;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
 using Android.App;
 using Xunit;
 using Srv = server::VelreVo.Server;
@@ -20,7 +23,7 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// J9/J10: clock in and out each ask first (No records nothing), the server records them
 		/// and the success toast shows; clocking out twice gives the server's refusal in an alert
-		/// titled after the button, with no toast.
+		/// titled after the button, with no toast; so does a reply that is no JSON, for each.
 		/// </summary>
 		[Fact]
 		public void ClockInAndOutAfterConfirming()
@@ -37,6 +40,15 @@ namespace VelreVo.Tests
 				Assert.DoesNotContain("toast", screen);
 				lock (rig.Server.Gate)
 					Assert.Equal(new[] { true, false }, rig.Server.Signs.Where(s => s.EmpId == 42).Select(s => s.In));
+				using (AnswerWithAPage(rig))
+				{
+					screen = rig.Run("tap Ok", "tap Sign in", "tap Yes");
+					Assert.Contains("--- dialog: Sign in ---", screen);
+					Assert.DoesNotContain("toast", screen);
+					screen = rig.Run("tap Ok", "tap Sign off", "tap Yes");
+					Assert.Contains("--- dialog: Sign off ---", screen);
+					Assert.DoesNotContain("toast", screen);
+				}
 			}
 		}
 
@@ -44,9 +56,10 @@ namespace VelreVo.Tests
 		/// J11/J12 with hours and times (jan): Book with nothing chosen gives the incomplete-form
 		/// alert; the activity is found through favourites, "more" search and the filtered full
 		/// list (which also shows a name with no letter or digit), project and customer from
-		/// favourites and the full list; date, hours, billable hours and info are set; Book stores
-		/// it, toasts and closes the screen. Typing a filter in a full list that never filled
-		/// (a name the server left null) does nothing.
+		/// favourites and the full list; date (after clearing it), hours, billable hours and info
+		/// are set; Book stores it, toasts and closes the screen. Typing a filter in a full list
+		/// that never filled (a name the server left null) does nothing. With the project row
+		/// hidden, the time switch opens From and To right below it.
 		/// </summary>
 		[Fact]
 		public void BookHoursThroughTheListHelper()
@@ -68,7 +81,7 @@ namespace VelreVo.Tests
 				Assert.Contains("Overleg", filtered);
 				Assert.DoesNotContain("Ontwikkeling", filtered);
 				rig.Run("tap Overleg", "tap Project", "tap Webwinkel", "tap Customer", "tap More", "tap Full list", "tap Gemeente Zeist");
-				rig.Run("tap Date", "set date1 " + wednesday.ToString("yyyy-MM-dd"), "tap Set");
+				rig.Run("hold Date", "tap Yes", "tap Date", "set date1 " + wednesday.ToString("yyyy-MM-dd"), "tap Set");
 				rig.Run("tap Hours", "set time1 02:30", "tap Set", "tap Billable hours", "set time1 02:00", "tap Set");
 				Assert.Contains("Info | Demo", rig.Run("tap Info", "type edit1 Demo", "tap Done"));
 				Assert.Contains("Customer | Gemeente Zeist", rig.Screen);
@@ -86,6 +99,13 @@ namespace VelreVo.Tests
 				}
 				lock (rig.Server.Gate) rig.Server.Data.Activities.Add(new Srv.ListItem { Id = 107, Name = null });
 				rig.Run("tap Book hours", "tap Activity", "tap More", "tap Full list", "type Filter... ver");
+
+				lock (rig.Server.Gate) rig.Server.Data.Employees[0].Toonboekopties["proj"] = 0;
+				rig.Restart();
+				string times = rig.Run("tap Time registration", "tap Book hours", "set Start and end time on");
+				Assert.Contains("5. Start and end time | [ON]", times);
+				Assert.Contains("6. From", times);
+				Assert.Contains("8. Billable hours", times);
 			}
 		}
 
@@ -156,9 +176,10 @@ namespace VelreVo.Tests
 
 		/// <summary>
 		/// J11/J15/J16 with from/to times (piet): a booking made with times shows under its day;
-		/// opening it shows each time row once, an edited time is saved; Delete asks first,
-		/// then the booking is gone from the list and the server. Booking or saving with the
-		/// date and from time cleared gives the incomplete-form alert.
+		/// opening it shows each time row once, a cleared date is picked again within the week,
+		/// an edited time is saved; Delete asks first, then the booking is gone from the list and
+		/// the server. Booking or saving with the date and from time cleared gives the
+		/// incomplete-form alert.
 		/// </summary>
 		[Fact]
 		public void ChronologyBookingIsEditedAndDeleted()
@@ -181,7 +202,8 @@ namespace VelreVo.Tests
 				Assert.Single(form.Split('\n'), l => l.Contains(". From"));
 				Assert.Contains("[Save] [Delete]", form);
 				Assert.Contains("Please fill in all required fields.", rig.Run("hold Date", "tap Yes", "hold From", "tap Yes", "tap Save"));
-				list = rig.Run("tap Ok", "back", "tap 08:00", "tap From", "set time1 07:30", "tap Set", "tap Save");
+				rig.Run("tap Ok", "back", "tap 08:00", "hold Date", "tap Yes", "tap Date", "set date1 " + thursday.ToString("yyyy-MM-dd"), "tap Set");
+				list = rig.Run("tap From", "set time1 07:30", "tap Set", "tap Save");
 				Assert.Contains("toast: Hours booked.", list);
 				Assert.Contains("Webwinkel | Hours: 02:00 (07:30 - 09:30)", list);
 				lock (rig.Server.Gate)
@@ -200,7 +222,8 @@ namespace VelreVo.Tests
 		/// <summary>
 		/// J17: the week options submit the week (read-only bookings, no Add) and reopen it, the
 		/// server's status follows; a new week gets the empty-week message; a refused change
-		/// shows the server's message titled "Week status".
+		/// shows the server's message titled "Week status", and so does a reply that is no JSON,
+		/// which keeps the status; a week whose list failed to load offers no status change.
 		/// </summary>
 		[Fact]
 		public void SubmitAndReopenTheWeek()
@@ -226,7 +249,32 @@ namespace VelreVo.Tests
 				lock (rig.Server.Gate) rig.Server.Bookings.RemoveAll(b => b.EmpId == 42 && b.Day >= 0 && b.Day < 7);
 				Assert.Contains("--- dialog: Week status ---", rig.Run("tap Week options", "tap Submit week"));
 				Assert.Equal(0, status());
+				using (AnswerWithAPage(rig))
+				{
+					string failed = rig.Run("tap Ok", "tap Week options", "tap Submit week");
+					Assert.Contains("--- dialog: Week status ---", failed);
+					Assert.Contains(", editing)", failed);
+					Assert.Contains("The status of this week cannot be changed.", rig.Run("tap Ok", "menu Previous week", "tap Ok", "tap Week options"));
+				}
 			}
+		}
+
+		/// <summary>
+		/// Stops the web service replacement and answers every call on its address with a page
+		/// that is no JSON, as another web server or a proxy would.
+		/// </summary>
+		static IDisposable AnswerWithAPage(Rig rig)
+		{
+			rig.Server.Stop();
+			var page = new HttpListener();
+			page.Prefixes.Add("http://" + rig.Address + "/");
+			page.Start();
+			new Thread(() =>
+			{
+				try { for (;;) { HttpListenerResponse r = page.GetContext().Response; r.OutputStream.Write(Encoding.UTF8.GetBytes("Service unavailable")); r.Close(); } }
+				catch (Exception) { }
+			}) { IsBackground = true }.Start();
+			return page;
 		}
 
 		#endregion
