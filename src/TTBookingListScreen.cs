@@ -196,8 +196,9 @@ namespace VelreVo
 			StringBuilder promptString = new StringBuilder();
 			// The prompt reads year/week, for example "2012/14 (37:30, status)". The week uses
 			// Monday as the first day and the first four-day week rule, the same as the week
-			// totals.
-			promptString.Append(currDate.Year + "/" + ci.Calendar.GetWeekOfYear(currDate, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday) + " (");
+			// totals; year and week both come from the week's Thursday, so they belong together.
+			DateTime thursday = TTDateHelper.GetFirstDayOfWeek(currDate).AddDays(3);
+			promptString.Append(thursday.Year + "/" + ci.Calendar.GetWeekOfYear(thursday, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday) + " (");
 
 			String weekTotal = ((TTBookingListAdapter)bookingList_List.Adapter).TimeStringTotalForWeek(currDate);
 			if(weekTotal != null)
