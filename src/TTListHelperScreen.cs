@@ -20,7 +20,7 @@ namespace VelreVo
     /// parameters set before it is started. NoHistory keeps it off the back stack, so each mode
     /// switch starts a fresh instance.
     /// </summary>
-    [Activity(Label = "ActList", ConfigurationChanges = Android.Content.PM.ConfigChanges.KeyboardHidden, NoHistory = true)]
+    [Activity(Label = "ActList", ConfigurationChanges = Android.Content.PM.ConfigChanges.KeyboardHidden | Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize, NoHistory = true)]
     public class TTListHelperScreen : TTActivity
     {
         private ListType list;

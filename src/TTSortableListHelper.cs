@@ -296,7 +296,7 @@ namespace VelreVo
 
 
 
-    [Activity(Label="TTAppointmentDetailsScreen",ConfigurationChanges=ConfigChanges.Orientation)]
+    [Activity(Label="TTAppointmentDetailsScreen",ConfigurationChanges=ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class TTAppointmentDetailsScreen : TTActivity
     {
         private Dictionary<string, string> values;
