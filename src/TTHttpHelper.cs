@@ -260,6 +260,10 @@ namespace VelreVo
             reader.Close();
             response.Close();
             string json = sb.ToString();
+            if (json.StartsWith("<h1>"))
+            {
+                throw new TTWebServiceException(TTLocaleHelper.getLocaleBase("serviceNotFound_ERROR"));
+            }
 
             JsonObject jsObj = TTJsonHelper.jsonToArray(json);
             if ((int)jsObj["success"] == 1)
@@ -296,6 +300,10 @@ namespace VelreVo
             reader.Close();
             response.Close();
             string json = sb.ToString();
+            if (json.StartsWith("<h1>"))
+            {
+                throw new TTWebServiceException("Parse Error");
+            }
 
             JsonObject jsObj = TTJsonHelper.jsonToArray(json);
             if ((int)jsObj["success"] == 1)
