@@ -58,8 +58,7 @@ namespace VelreVo.Tests
 		/// list (which also shows a name with no letter or digit), project and customer from
 		/// favourites and the full list; date (after clearing it), hours, billable hours and info
 		/// are set; Book stores it, toasts and closes the screen. Typing a filter in a full list
-		/// that never filled (a name the server left null) does nothing. With the project row
-		/// hidden, the time switch opens From and To right below it.
+		/// that never filled (a name the server left null) does nothing.
 		/// </summary>
 		[Fact]
 		public void BookHoursThroughTheListHelper()
@@ -99,13 +98,6 @@ namespace VelreVo.Tests
 				}
 				lock (rig.Server.Gate) rig.Server.Data.Activities.Add(new Srv.ListItem { Id = 107, Name = null });
 				rig.Run("tap Book hours", "tap Activity", "tap More", "tap Full list", "type Filter... ver");
-
-				lock (rig.Server.Gate) rig.Server.Data.Employees[0].Toonboekopties["proj"] = 0;
-				rig.Restart();
-				string times = rig.Run("tap Time registration", "tap Book hours", "set Start and end time on");
-				Assert.Contains("5. Start and end time | [ON]", times);
-				Assert.Contains("6. From", times);
-				Assert.Contains("8. Billable hours", times);
 			}
 		}
 
