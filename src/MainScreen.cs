@@ -49,8 +49,8 @@ namespace VelreVo
             // swaps the message in and out of it.
             rel_Lay = new RelativeLayout(this);
             rel_Lay.SetBackgroundResource(Resource.Drawable.background);
-            // -1 is MATCH_PARENT in both directions, so the background covers the screen.
-            rel_Lay.LayoutParameters = new RelativeLayout.LayoutParams(-1, -1);
+            // FillParent in both directions, so the background covers the screen.
+            rel_Lay.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.FillParent);
             SetContentView(rel_Lay);
 
             btnSet = new TTButtonSet(this);
@@ -64,9 +64,9 @@ namespace VelreVo
             AddButtonToMenu(toggleSetting);
 
             notLoggedIn_View = new TextView(this);
-            // Full width (-1) and wrap-content height (-2), centred, so the message sits in the
+            // Full width and wrap-content height, centred, so the message sits in the
             // middle of the screen above the empty button set.
-            RelativeLayout.LayoutParams lay = new RelativeLayout.LayoutParams(-1, -2);
+            RelativeLayout.LayoutParams lay = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
             lay.AddRule(LayoutRules.CenterInParent);
             notLoggedIn_View.LayoutParameters = lay;
             notLoggedIn_View.Text = TTLocaleHelper.getLocaleBase("noLogin_MESSAGE");
@@ -326,7 +326,7 @@ namespace VelreVo
                     lorbeZoActions.Add(appointment_btn);
                 }
 
-                RelativeLayout.LayoutParams relayLayouParams = new RelativeLayout.LayoutParams(-1, -2);
+                RelativeLayout.LayoutParams relayLayouParams = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
                 relayLayouParams.AddRule(LayoutRules.CenterInParent);
 
                 // The new list must be set before Redraw, which builds the buttons from it.

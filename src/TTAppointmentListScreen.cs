@@ -92,13 +92,13 @@ namespace VelreVo
 			if (parameter.empIDList != null){
 				// appointments of other employees
 				empSource = parameter.empIDList;
-				currFuncID = 129;
+				currFuncID = TTStorageHelper.empAppointment_funcID;
 				multiEmp = true;
 				this.SetTitle(TTLocaleHelper.getLocaleBase("otherEmp_Label"));
 				initializeAppointmentListScreen();
 			} else {
 				// own appointments
-				currFuncID = 123;
+				currFuncID = TTStorageHelper.ownAppointment_funcID;
 				empSource = new List<int> { TTStorageHelper.empID };
 				this.SetTitle(TTLocaleHelper.getLocaleBase("myAppointment_Label"));
 				initializeAppointmentListScreen();

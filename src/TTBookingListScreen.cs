@@ -225,7 +225,7 @@ namespace VelreVo
 				options = null;
 				new AlertDialog.Builder(this).SetMessage(TTLocaleHelper.getLocaleBase("emptyWeek_ERROR")).Create().Show();
 			}
-			else if(weekStatus == 0)
+			else if(weekStatus == WeekStatus.Editing)
 			{
 				options = new string[] { TTLocaleHelper.getLocaleBase("enteredStatusChange_Label") };
 			}
@@ -247,7 +247,7 @@ namespace VelreVo
 				{
 					if(ev.Position == 0)
 					{
-						if(weekStatus == 0)
+						if(weekStatus == WeekStatus.Editing)
 	                    {
 	                        pid = TTAsyncHelper.GetProgressDialog(this, TTLocaleHelper.getLocaleBase("stateChange_INDICATOR"));
 	                        pid.Show();
@@ -258,7 +258,7 @@ namespace VelreVo
 	                        // This is the requested target status. When the call succeeds,
 	                        // changeWeekState_Complete casts it to WeekStatus, which gives Editing
 	                        // for 0 and WaitProjectApprove for 1.
-	                        changeWeekState = 1;
+	                        changeWeekState = (int)WeekStatus.WaitProjectApprove;
 	                        TTAsyncHelper.makeAsyncCall(new DoWorkEventHandler(changeWeekState_Async), new RunWorkerCompletedEventHandler(changeWeekState_Complete));
 	                        popDialog.Dismiss();
 	                    }
@@ -270,7 +270,7 @@ namespace VelreVo
 	                        bookingList_List.Enabled = false;
 							SetBottomBarEnabled(false);
 							
-	                        changeWeekState = 0;
+	                        changeWeekState = (int)WeekStatus.Editing;
 	                        TTAsyncHelper.makeAsyncCall(new DoWorkEventHandler(changeWeekState_Async), new RunWorkerCompletedEventHandler(changeWeekState_Complete));
 	                        popDialog.Dismiss();
 	                    }

@@ -97,7 +97,7 @@ namespace VelreVo
             _buttons = new List<Button>();
 
             buttonView = new LinearLayout(this.Context);
-            buttonView.LayoutParameters = new LinearLayout.LayoutParams(-1, -2);
+            buttonView.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
             this.SetBackgroundColor(Color.Transparent);
             buttonView.SetBackgroundColor(Color.Transparent);
             buttonView.Orientation = Orientation.Vertical;
@@ -134,7 +134,7 @@ namespace VelreVo
                         btn.Click += data.Clicked.Invoke;
                     }
 
-                    LinearLayout.LayoutParams lay = new LinearLayout.LayoutParams(-1, -2);
+                    LinearLayout.LayoutParams lay = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
                     lay.SetMargins(0, TTConverter.DeviceIndependentToPixel(data.Margin, Context), 0, 0);
                     btn.LayoutParameters = lay;
 
@@ -149,12 +149,12 @@ namespace VelreVo
                 RelativeLayout topView = new RelativeLayout(this.Context);
                 // Zero width with weight 1, so the weights share the whole width. The same params
                 // object is reused for the bottom spacer, giving equal side margins.
-                LinearLayout.LayoutParams _layoutParam = new LinearLayout.LayoutParams(0, -1);
+                LinearLayout.LayoutParams _layoutParam = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.FillParent);
                 _layoutParam.Weight = 1.0f;
                 topView.LayoutParameters = _layoutParam;
                 this.AddView(topView);
 
-                LinearLayout.LayoutParams _buttonsParam = new LinearLayout.LayoutParams(0, -1);
+                LinearLayout.LayoutParams _buttonsParam = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.FillParent);
                 _buttonsParam.Weight = 18.0f;
                 buttonView.LayoutParameters = _buttonsParam;
                 this.AddView(buttonView);
@@ -222,7 +222,7 @@ namespace VelreVo
                         btn.Click += data.Clicked.Invoke;
                     }
 
-                    LinearLayout.LayoutParams lay = new LinearLayout.LayoutParams(-1, -2);
+                    LinearLayout.LayoutParams lay = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
                     lay.SetMargins(0, TTConverter.DeviceIndependentToPixel(data.Margin, Context), 0, 0);
                     btn.LayoutParameters = lay;
 
@@ -232,12 +232,12 @@ namespace VelreVo
                 }
 
                 RelativeLayout topView = new RelativeLayout(this.Context);
-                LinearLayout.LayoutParams _layoutParam = new LinearLayout.LayoutParams(0, -1);
+                LinearLayout.LayoutParams _layoutParam = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.FillParent);
                 _layoutParam.Weight = 1.0f;
                 topView.LayoutParameters = _layoutParam;
                 this.AddView(topView);
 
-                LinearLayout.LayoutParams _buttonsParam = new LinearLayout.LayoutParams(0, -1);
+                LinearLayout.LayoutParams _buttonsParam = new LinearLayout.LayoutParams(0, ViewGroup.LayoutParams.FillParent);
                 _buttonsParam.Weight = 18.0f;
                 buttonView.LayoutParameters = _buttonsParam;
                 this.AddView(buttonView);

@@ -117,7 +117,7 @@ namespace VelreVo
             if (this.fav == Favorite.True)
             {
                 listHelper_Table = new TTListView(this);
-                listHelper_Table.LayoutParameters = new LinearLayout.LayoutParams(-1, -1, 1.0f);
+                listHelper_Table.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.FillParent, 1.0f);
 
                 // empty search bar for now
                 finder_SearchBar = new EditText(this);
@@ -133,10 +133,10 @@ namespace VelreVo
                 table_holder.Orientation = Orientation.Vertical;
 
                 this.listHelper_Table = new TTListView(this);
-                listHelper_Table.LayoutParameters = new LinearLayout.LayoutParams(-1, -1, 1.0f);
+                listHelper_Table.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.FillParent, 1.0f);
 
                 finder_SearchBar = new EditText(this);
-                finder_SearchBar.LayoutParameters = new LinearLayout.LayoutParams(-1, TTConverter.DeviceIndependentToPixel(50, this));
+                finder_SearchBar.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, TTConverter.DeviceIndependentToPixel(50, this));
                 finder_SearchBar.Hint = TTLocaleHelper.getLocaleBase("filterHint_Label");
                 // Enter on key-up only hides the keyboard, because filtering already runs on every
                 // text change. Back closes the screen. Any other key is forwarded to the EditText.
@@ -187,10 +187,10 @@ namespace VelreVo
                 table_holder.Orientation = Orientation.Vertical;
 
                 this.listHelper_Table = new TTListView(this);
-                listHelper_Table.LayoutParameters = new LinearLayout.LayoutParams(-1, -1, 1.0f);
+                listHelper_Table.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.FillParent, 1.0f);
 
                 finder_SearchBar = new EditText(this);
-                finder_SearchBar.LayoutParameters = new LinearLayout.LayoutParams(-1, TTConverter.DeviceIndependentToPixel(50, this));
+                finder_SearchBar.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, TTConverter.DeviceIndependentToPixel(50, this));
                 finder_SearchBar.Hint = TTLocaleHelper.getLocaleBase("searchHint_Label");
                 // Search runs on Enter key-down only. The key-up of the same press is swallowed so
                 // it cannot fire a second search.

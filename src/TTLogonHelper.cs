@@ -17,12 +17,12 @@ namespace VelreVo
                     if (TTStorageHelper.currUsername == null || TTStorageHelper.currPassword == null)
                     {
                         // No logon info cached, use values from storage
-                        jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(TTWebserviceCallHelper.CallType + TTStorageHelper.GetFromStorage("server") + "/TTLogin?ver=" + 70300L + "&module=" + 17L, "username=" + Uri.EscapeDataString(TTStorageHelper.GetFromStorage("username")) + "&password=" + Uri.EscapeDataString(TTStorageHelper.GetFromStorage("password")));
+                        jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(TTWebserviceCallHelper.CallType + TTStorageHelper.GetFromStorage("server") + "/TTLogin?ver=" + TTStorageHelper.version + "&module=" + TTStorageHelper.moduleID, "username=" + Uri.EscapeDataString(TTStorageHelper.GetFromStorage("username")) + "&password=" + Uri.EscapeDataString(TTStorageHelper.GetFromStorage("password")));
                     }
                     else
                     {
                         // Logon info cached, use that
-                        jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(TTWebserviceCallHelper.CallType + TTStorageHelper.GetFromStorage("server") + "/TTLogin?ver=" + 70300L + "&module=" + 17L, "username=" + Uri.EscapeDataString(TTStorageHelper.currUsername) + "&password=" + Uri.EscapeDataString(TTStorageHelper.currPassword));
+                        jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(TTWebserviceCallHelper.CallType + TTStorageHelper.GetFromStorage("server") + "/TTLogin?ver=" + TTStorageHelper.version + "&module=" + TTStorageHelper.moduleID, "username=" + Uri.EscapeDataString(TTStorageHelper.currUsername) + "&password=" + Uri.EscapeDataString(TTStorageHelper.currPassword));
                     }
 
                     TTStorageHelper.empID = (int)jsObj["empid"];
@@ -46,7 +46,7 @@ namespace VelreVo
             {
                 try
                 {
-                    JsonObject jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(callType + server + "/TTLogin?ver=" + 70300L + "&module=" + 17L, timeout * 1000, "username=" + Uri.EscapeDataString(username) + "&password=" + Uri.EscapeDataString(password));
+                    JsonObject jsObj = TTHttpHelper.MakeNoLogonJsonHttpRequest(callType + server + "/TTLogin?ver=" + TTStorageHelper.version + "&module=" + TTStorageHelper.moduleID, timeout * 1000, "username=" + Uri.EscapeDataString(username) + "&password=" + Uri.EscapeDataString(password));
                     TTStorageHelper.empID = (int)jsObj["empid"];
                     TTStorageHelper.token = (long)jsObj["token"];
                 }
@@ -69,7 +69,7 @@ namespace VelreVo
              
             int webConfigVersie = (int)jsObj["version"];
 
-            if (webConfigVersie >= 70300L)
+            if (webConfigVersie >= TTStorageHelper.minVersion)
             {
                 return true;
             }

@@ -52,7 +52,7 @@ namespace VelreVo
         {
             base.OnCreate(bundle);
             rel_layout = new RelativeLayout(this);
-            rel_layout.LayoutParameters = new RelativeLayout.LayoutParams(-1, -1);
+            rel_layout.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.FillParent);
 
             // The parameters come from a shared static slot, which is cleared at once so a later
             // screen can't pick up stale settings. Recreating this activity would find the slot
@@ -164,7 +164,7 @@ namespace VelreVo
                 PreTime = System.DateTime.Now;
 
             TTTimePicker timePicker = new TTTimePicker(this);
-            timePicker.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
+            timePicker.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
             // Follows the device's 12/24-hour setting, unlike the zero-time picker, which is
             // always 24-hour.
             timePicker.SetIs24HourView((Java.Lang.Boolean)DateFormat.Is24HourFormat(this));
@@ -185,13 +185,13 @@ namespace VelreVo
             TTDatePicker datePicker = new TTDatePicker(this);
             // The id lets the label be placed below the picker.
             datePicker.Id = 9120;
-            datePicker.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
+            datePicker.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
 
             // TTDatePicker.Init takes the 1-based PreDate.Month and hands the picker the 0-based
             // month; with no listener the picker reports to itself, which raises DateChanged below.
             datePicker.Init(PreDate.Year, PreDate.Month, PreDate.Day, null);
             TextView dateTextView = new TextView(this);
-            RelativeLayout.LayoutParams dateTextViewParams = new RelativeLayout.LayoutParams(-2, -2);
+            RelativeLayout.LayoutParams dateTextViewParams = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
             dateTextViewParams.AddRule(LayoutRules.Below, datePicker.Id);
             dateTextViewParams.AddRule(LayoutRules.CenterHorizontal);
             dateTextView.LayoutParameters = dateTextViewParams;
@@ -242,7 +242,7 @@ namespace VelreVo
                 PreTime = DateTime.Parse("0:00");
 
             TTZeroTimePicker timePicker = new TTZeroTimePicker(this);
-            timePicker.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
+            timePicker.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
             // Always 24-hour, whatever the device setting is.
             timePicker.SetIs24HourView(Java.Lang.Boolean.True);
             timePicker.CurrentHour = (Java.Lang.Integer)PreTime.Hour;
@@ -255,7 +255,7 @@ namespace VelreVo
         private void CreateTextInput()
         {
             TTEditText _text = new TTEditText(this);
-            _text.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
+            _text.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
             _text.Text = PreText;
             _text.SetSingleLine(true);
 
@@ -273,7 +273,7 @@ namespace VelreVo
         private void CreateSecureTextInput()
         {
             TTEditText _secText = new TTEditText(this);
-            _secText.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
+            _secText.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
             _secText.Text = PreText;
             _secText.SetSingleLine(true);
             // A text field with keyboard suggestions turned off, so the typed secret isn't offered
@@ -304,10 +304,10 @@ namespace VelreVo
             }
 
             RelativeLayout barLayout = new RelativeLayout(this);
-            barLayout.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
+            barLayout.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
 
             TextView shLabel = new TextView(this);
-            RelativeLayout.LayoutParams shLabelParams = new RelativeLayout.LayoutParams(-2, -1);
+            RelativeLayout.LayoutParams shLabelParams = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.FillParent);
             shLabelParams.AddRule(LayoutRules.AlignParentLeft);
             shLabel.LayoutParameters = shLabelParams;
             shLabel.Text = TTLocaleHelper.getLocaleBase("short_Label");
@@ -318,7 +318,7 @@ namespace VelreVo
             barLayout.AddView(shLabel);
 
             TextView lgLabel = new TextView(this);
-            RelativeLayout.LayoutParams lgLabelParams = new RelativeLayout.LayoutParams(-2, -1);
+            RelativeLayout.LayoutParams lgLabelParams = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.FillParent);
             lgLabelParams.AddRule(LayoutRules.AlignParentRight);
             lgLabel.LayoutParameters = lgLabelParams;
             lgLabel.Text = TTLocaleHelper.getLocaleBase("long_Label");
@@ -328,7 +328,7 @@ namespace VelreVo
             barLayout.AddView(lgLabel);
 
             TTSeekBar slider = new TTSeekBar(this);
-            RelativeLayout.LayoutParams shLgSliderParams = new RelativeLayout.LayoutParams(-1, -2);
+            RelativeLayout.LayoutParams shLgSliderParams = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
             shLgSliderParams.AddRule(LayoutRules.LeftOf, lgLabel.Id);
             shLgSliderParams.AddRule(LayoutRules.RightOf, shLabel.Id);
             slider.LayoutParameters = shLgSliderParams;
@@ -353,7 +353,7 @@ namespace VelreVo
         private void CreateBigTextInput()
         {
             TTEditText _text = new TTEditText(this);
-            _text.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
+            _text.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
             _text.Text = PreText;
             // Six visible lines with text starting at the top, for longer free text.
             _text.SetLines(6);
@@ -374,7 +374,7 @@ namespace VelreVo
         private void CreateNumeralTextInput()
         {
             TTEditText _text = new TTEditText(this);
-            _text.LayoutParameters = new RelativeLayout.LayoutParams(-1, -2);
+            _text.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.WrapContent);
             _text.Text = PreText;
             // Limits the keyboard to digits; the value still comes back as text.
             _text.InputType = Android.Text.InputTypes.ClassNumber;
@@ -394,7 +394,7 @@ namespace VelreVo
         private void CreateDaysOfWeekInput()
         {
             day_list = new TTListView(this);
-            day_list.LayoutParameters = new RelativeLayout.LayoutParams(-1, -1);
+            day_list.LayoutParameters = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.FillParent);
 
             List<TTAdapterData> data = new List<TTAdapterData> { 
                 new TTAdapterData { Label = TTLocaleHelper.getLocaleBase("monday"), Section = 0, Row = 0, Tag = TTLocaleHelper.getLocaleBase("monday_short"), Clicked = OnSelect},
@@ -409,7 +409,7 @@ namespace VelreVo
 
             // Row and Section in the data give each day's position; Row also indexes the mask and
             // value_temp in OnSelect.
-            TTListAdapter defaultAdapter = new TTListAdapter(this, data, 2130903052, null);
+            TTListAdapter defaultAdapter = new TTListAdapter(this, data, Resource.Layout.multi_list_item, null);
             day_list.Adapter = defaultAdapter;
 
             day_list.SetDelegate(defaultAdapter.GetDelegate());

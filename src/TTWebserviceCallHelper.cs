@@ -380,7 +380,7 @@ namespace VelreVo
         public static JsonArray GetEmpList()
         {
             JsonArray _returnVal = null;
-            JsonObject _c = TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetemplist?empid=" + TTStorageHelper.empID + "&funcid=" + 129);
+            JsonObject _c = TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetemplist?empid=" + TTStorageHelper.empID + "&funcid=" + TTStorageHelper.empAppointment_funcID);
             // A reply without the key gives an empty array, so callers can iterate over it without
             // a null check.
             if (_c.ContainsKey("medewerkers"))
