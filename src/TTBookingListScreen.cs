@@ -651,7 +651,7 @@ namespace VelreVo
 					int size = adapter.Count + 1;
 					
 					if(position == 0)
-						return (Java.Lang.Object)section;
+						return section;
 					
 					if(position < size)
 						return adapter.GetItem(position - 1);

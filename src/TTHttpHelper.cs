@@ -74,15 +74,15 @@ namespace VelreVo
             if (!xml.StartsWith("<h1>"))
             {
                 TTJsonBaseResult baseResult = JsonConvert.DeserializeObject<TTJsonBaseResult>(xml);
-                if ((int) baseResult.success == 1)
+                if (baseResult.success == 1)
                 {
                     return sb.ToString();
                 }
-                else if ((int) baseResult.success == 0)
+                else if (baseResult.success == 0)
                 {
                     throw new TTWebServiceException(baseResult.errorMessage);
                 }
-                else if ((int) baseResult.success == -1)
+                else if (baseResult.success == -1)
                 {
                     TTLogonHelper.LogOnLorbeZo();
                     return MakeLogonHttpRequest(uri);
@@ -176,15 +176,15 @@ namespace VelreVo
             {
                 JsonObject jsObj = TTJsonHelper.jsonToArray(json);
                 TTJsonBaseResult baseResult = JsonConvert.DeserializeObject<TTJsonBaseResult>(json);
-                if ((int) baseResult.success == 1)
+                if (baseResult.success == 1)
                 {
                     return jsObj;
                 }
-                else if ((int)baseResult.success == 0)
+                else if (baseResult.success == 0)
                 {
                     throw new TTWebServiceException((String)jsObj["errormessage"]);
                 }
-                else if ((int) baseResult.success == -1)
+                else if (baseResult.success == -1)
                 {
                     TTLogonHelper.LogOnLorbeZo();
                     return MakeJsonHttpRequest(uri, getDefaultTimeOut());

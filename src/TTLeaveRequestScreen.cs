@@ -620,7 +620,7 @@ namespace VelreVo
 			List<TTAdapterData> items = item_List.GetAdapterItems();
 			
 			TTAdapterData input_Row = items.Find (delegate (TTAdapterData d) {
-				if(((TTAdapterData)d).Tag == setting) { return true; }else{return false;}
+				if(d.Tag == setting) { return true; }else{return false;}
 			});
 			
 			if(input_Row == null) {

@@ -186,7 +186,7 @@ namespace VelreVo
 				var size = adapter.Count + 1;
 				
 				// check if position inside this section
-				if (position == 0) return (Java.Lang.Object)s;
+				if (position == 0) return s;
 				if (position < size) return adapter.GetItem (position - 1);
 				
 				// otherwise jump into next section
@@ -451,7 +451,7 @@ namespace VelreVo
 		public override Java.Lang.Object GetItem (int position)
 		{
 			// Returns the position itself, not the row; GetBaseItem gives the row data.
-			return (Java.Lang.Object)position;
+			return position;
 		}
 
 		public object GetBaseItem(int position)

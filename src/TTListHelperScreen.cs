@@ -47,14 +47,14 @@ namespace VelreVo
             // away stops a later instance from reading the same parameters again.
             TTListHelperParameters parameter = (TTListHelperParameters)TTActivityParameterHolder.Parameter;
             TTActivityParameterHolder.Parameter = null;
-            SetTitle((String)parameter._title);
-            this.list = (ListType)parameter.setting;
-            this.on_Select = (OnSelected)parameter.selected;
-            this.infoReturn = (bool)parameter.infoReturn;
+            SetTitle(parameter._title);
+            this.list = parameter.setting;
+            this.on_Select = parameter.selected;
+            this.infoReturn = parameter.infoReturn;
 
-            this.actID = (String)parameter.actID;
-            this.prjID = (String)parameter.prjID;
-            this.custID = (String)parameter.custID;
+            this.actID = parameter.actID;
+            this.prjID = parameter.prjID;
+            this.custID = parameter.custID;
 
             // Favourites mode. A favourites list is loaded in OnResume, not here, so nothing is
             // fetched during create.

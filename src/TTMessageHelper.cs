@@ -18,7 +18,7 @@ namespace VelreVo
 			alert.SetMessage(message);
 			alert.SetTitle(title);
 			
-			alert.SetPositiveButton("Ok", (EventHandler<DialogClickEventArgs>) (( s, e) => { }));
+			alert.SetPositiveButton("Ok", (s, e) => { });
 			
 			var dialog = alert.Create();
 			
@@ -34,7 +34,7 @@ namespace VelreVo
 			alert.SetMessage(message);
 			alert.SetTitle(title);
 			
-			alert.SetPositiveButton("Ok", (EventHandler<DialogClickEventArgs>) (( s, e) => { }));
+			alert.SetPositiveButton("Ok", (s, e) => { });
 			
 			var dialog = alert.Create();
 			
@@ -50,9 +50,9 @@ namespace VelreVo
 			
 			// The callback is invoked with null sender and null args, so handlers must not rely on
 			// either.
-			alert.SetPositiveButton("Ok", (EventHandler<DialogClickEventArgs>) (( s, e) => {
+			alert.SetPositiveButton("Ok", (s, e) => {
 												okButton (null, null);
-											}));
+											});
 			
 			var dialog = alert.Create();
 			

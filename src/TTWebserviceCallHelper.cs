@@ -437,7 +437,7 @@ namespace VelreVo
             {
                 // Only the first entry of the "agenda" array is returned, even when the reply
                 // contains several.
-                _returnValue = (JsonValue)_c["agenda"][0];
+                _returnValue = _c["agenda"][0];
             }
             else
             {
