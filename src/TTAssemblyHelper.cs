@@ -21,10 +21,7 @@ namespace VelreVo
             ZipEntry ze = z.GetEntry("classes.dex");
             z.Close();
 
-            long buildTime_java = ze.Time;
-            DateTime buildTime_dt = TTDateHelper.JavaTimeStampToDateTime(buildTime_java);
-
-            return buildTime_dt;
+            return TTDateHelper.JavaTimeStampToDateTime(ze.Time);
         }
     }   
 }

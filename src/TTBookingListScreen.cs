@@ -985,8 +985,6 @@ namespace VelreVo
 			/// </summary>
 			public void OnItemClick(AdapterView parent, View view, int position, long id)
 			{
-				int index = 0;
-				
 				TTBookingListData selectedItem = null;
 				
 				foreach(string section in listAdapter.GetSections().Keys)
@@ -1002,7 +1000,6 @@ namespace VelreVo
 					}
 	
 					position -= size;
-					index++;
 				}
 				
 				if(selectedItem != null)

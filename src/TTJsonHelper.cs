@@ -7,8 +7,7 @@ namespace VelreVo
     {
         public static JsonObject jsonToArray(string json)
         {
-            JsonObject jsObj1 = (JsonObject)JsonValue.Load(new StringReader(json));
-            return jsObj1;
+            return (JsonObject)JsonValue.Load(new StringReader(json));
         }
     }
 }

@@ -800,8 +800,6 @@ namespace VelreVo
 		}
 		
 		private void callRequestLeave_Completed(Object sender, RunWorkerCompletedEventArgs e) {
-			Action showMailDialog = null;
-			
 			// The dialog and controls are restored whether the call succeeded or was cancelled.
 			RunOnUiThread(delegate() {
 				pid.Dismiss();
@@ -816,41 +814,37 @@ namespace VelreVo
 				if(result.Mail == true){
 						mailRequestText = result.MailText;
 						
-						if(showMailDialog == null) {
-							showMailDialog = delegate() {
-								AlertDialog.Builder builder = new AlertDialog.Builder(this);
-								builder.SetMessage(TTLocaleHelper.getLocaleBase("leaveEmailSend_CONFIRM"));
-								builder.SetPositiveButton (TTLocaleHelper.getLocaleBase ("yes_Label"), delegate(object param0, DialogClickEventArgs param1) {
-									TTMessageHelper.popSimpleToast(TTLocaleHelper.getLocaleBase ("leaveReqToast_SUCCESS"));
-									
-									Handler mHandler = new Handler();
-									
-									// The mail intent starts after a two-second delay, following
-									// Finish(). The handler is created on the UI thread, so the
-									// delayed post still runs there.
-									mHandler.PostDelayed(delegate() {
-										
-										Intent em_Intent = new Intent(Android.Content.Intent.ActionSend);
-										em_Intent.PutExtra (Android.Content.Intent.ExtraSubject, TTLocaleHelper.getLocaleBase ("mailLeaveSubject_Text"));
-										em_Intent.SetType ("text/plain");
-										em_Intent.PutExtra (Android.Content.Intent.ExtraText, mailRequestText);
-										
-										StartActivity(em_Intent,false);
-									},2000);
-									
-									Finish();
-								});
-								builder.SetNegativeButton (TTLocaleHelper.getLocaleBase ("no_Label"), delegate(object param0, DialogClickEventArgs param1) {
-									TTMessageHelper.popSimpleToast (TTLocaleHelper.getLocaleBase ("leaveReqToast_SUCCESS"));
-									Finish();	
-								});
-								AlertDialog dialog = builder.Create();
+						RunOnUiThread(delegate() {
+							AlertDialog.Builder builder = new AlertDialog.Builder(this);
+							builder.SetMessage(TTLocaleHelper.getLocaleBase("leaveEmailSend_CONFIRM"));
+							builder.SetPositiveButton (TTLocaleHelper.getLocaleBase ("yes_Label"), delegate(object param0, DialogClickEventArgs param1) {
+								TTMessageHelper.popSimpleToast(TTLocaleHelper.getLocaleBase ("leaveReqToast_SUCCESS"));
 								
-								dialog.Show();
-							};
-						}
-						
-						RunOnUiThread(showMailDialog);
+								Handler mHandler = new Handler();
+								
+								// The mail intent starts after a two-second delay, following
+								// Finish(). The handler is created on the UI thread, so the
+								// delayed post still runs there.
+								mHandler.PostDelayed(delegate() {
+									
+									Intent em_Intent = new Intent(Android.Content.Intent.ActionSend);
+									em_Intent.PutExtra (Android.Content.Intent.ExtraSubject, TTLocaleHelper.getLocaleBase ("mailLeaveSubject_Text"));
+									em_Intent.SetType ("text/plain");
+									em_Intent.PutExtra (Android.Content.Intent.ExtraText, mailRequestText);
+									
+									StartActivity(em_Intent,false);
+								},2000);
+								
+								Finish();
+							});
+							builder.SetNegativeButton (TTLocaleHelper.getLocaleBase ("no_Label"), delegate(object param0, DialogClickEventArgs param1) {
+								TTMessageHelper.popSimpleToast (TTLocaleHelper.getLocaleBase ("leaveReqToast_SUCCESS"));
+								Finish();	
+							});
+							AlertDialog dialog = builder.Create();
+							
+							dialog.Show();
+						});
 				}else{
 						TTMessageHelper.popSimpleToast (TTLocaleHelper.getLocaleBase ("leaveReqToast_SUCCESS"));
 						Finish ();
@@ -860,8 +854,6 @@ namespace VelreVo
 		}
 		
 		private void callBalanceType_Async(Object sender, DoWorkEventArgs e) {
-			Action showError = null;
-			
 			try
 			{
 				
@@ -877,13 +869,9 @@ namespace VelreVo
 			{
 				e.Cancel = true;
 				
-				if(showError == null) {
-					showError = delegate() {
-						TTMessageHelper.popSimpleAlert(this,TTLocaleHelper.getLocaleBase ("balanceLoad_ERROR"),TTLocaleHelper.getLocaleBase ("leave_Label"));
-					};	
-				}
-				
-				RunOnUiThread(showError);
+				RunOnUiThread(delegate() {
+					TTMessageHelper.popSimpleAlert(this,TTLocaleHelper.getLocaleBase ("balanceLoad_ERROR"),TTLocaleHelper.getLocaleBase ("leave_Label"));
+				});
 			}
 			catch(Exception)
 			{

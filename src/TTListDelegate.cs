@@ -35,7 +35,6 @@ namespace VelreVo
 			// Removes the top cell offset before the walk, as long click does.
 			position = position - listAdapter.PositionOffset;
 
-			int cycleIndex = 0;
 			TTAdapterData the_data = null;
 			foreach (string s in listAdapter.GetSections().Keys) {
 
@@ -54,7 +53,6 @@ namespace VelreVo
 				}
 
 				position -= size;
-				cycleIndex++;
 			}
 
 			if (the_data != null)
@@ -71,7 +69,6 @@ namespace VelreVo
 			bool success = false;
 			position = position - listAdapter.PositionOffset;
 
-			int cycleIndex = 0;
 			foreach (string s in listAdapter.GetSections().Keys) {
 				
 				var adapter = listAdapter.GetSections () [s];
@@ -90,7 +87,6 @@ namespace VelreVo
 				}
 				
 				position -= size;
-				cycleIndex++;
 			}
 
 			// Returns false when no long-click handler ran, letting normal click handling go on.

@@ -270,12 +270,10 @@ namespace VelreVo
         public String[] getPresetID() {
             if (preset.preText != null)
             {
-                String[] retVal = preset.preText.Split(',');
-                return retVal;
+                return preset.preText.Split(',');
             }
 
-            String[] ArrRetVal = new String[0];
-            return ArrRetVal;
+            return new String[0];
         }  
 
         private void SortDataSource()

@@ -56,8 +56,7 @@ namespace VelreVo
             if (prms.custId.CompareTo("") != 0) { actCustProjHasValues = true; }
             if (!actCustProjHasValues)
             {
-                TTValueMissingException e = new TTValueMissingException("actcustproj");
-                throw e;
+                throw new TTValueMissingException("actcustproj");
             }
 
             try
@@ -179,8 +178,7 @@ namespace VelreVo
             if (prms.custId.CompareTo("") != 0) { actCustProjHasValues = true; }
             if (!actCustProjHasValues)
             {
-                TTValueMissingException e = new TTValueMissingException("actcustproj");
-                throw e;
+                throw new TTValueMissingException("actcustproj");
             }
 
             try
@@ -331,8 +329,7 @@ namespace VelreVo
                 _jsonResponse = TTHttpHelper.MakeLogonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetleavemethodlist?empid=" + TTStorageHelper.empID);
             }
             // All three branches deserialize into the same TTGetListCallResult shape.
-            TTGetListCallResult _r = JsonConvert.DeserializeObject<TTGetListCallResult>(_jsonResponse);
-            return _r;
+            return JsonConvert.DeserializeObject<TTGetListCallResult>(_jsonResponse);
         }
 
         /// <summary>
@@ -414,8 +411,7 @@ namespace VelreVo
             // empString is a comma-separated list of employee ids and is sent wrapped in braces,
             // for example {12,34}.
             string _jsonResponse = TTHttpHelper.MakeLogonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetappointmentlist?empidlist={" + prms.empString + "}&fromdate=" + _fromMilis + "&todate=" + _toMilis + "&funcid=" + prms.functionId);
-            TTGetAppointmentListResult _r = JsonConvert.DeserializeObject<TTGetAppointmentListResult>(_jsonResponse);
-            return _r;
+            return JsonConvert.DeserializeObject<TTGetAppointmentListResult>(_jsonResponse);
         }
 
         /// <summary>
@@ -452,9 +448,7 @@ namespace VelreVo
         /// </summary>
         public static JsonObject GetCustDetails(int custID)
         {
-            JsonObject _returnObject = null;
-            _returnObject = TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetcustdetails?custid=" + custID + "");
-            return _returnObject;
+            return TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetcustdetails?custid=" + custID);
         }
 
         /// <summary>
@@ -462,7 +456,7 @@ namespace VelreVo
         /// </summary>
         public static void SignInCall()
         {
-            TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttsignin?empid=" + TTStorageHelper.empID + "");
+            TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttsignin?empid=" + TTStorageHelper.empID);
         }
 
         /// <summary>
@@ -470,7 +464,7 @@ namespace VelreVo
         /// </summary>
         public static void SignOutCall()
         {
-            TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttsignout?empid=" + TTStorageHelper.empID + "");
+            TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttsignout?empid=" + TTStorageHelper.empID);
         }
 
         /// <summary>
@@ -510,8 +504,7 @@ namespace VelreVo
             {
                 // optional must be "True" or "False" in any letter case, because Convert.ToBoolean
                 // accepts only those strings. For example, "true" becomes 1.
-                bool _temp = Convert.ToBoolean(prms.optional);
-                option = Convert.ToInt32(_temp);
+                option = Convert.ToInt32(Convert.ToBoolean(prms.optional));
             }
             long _from = -1;
             long _to = -1;
@@ -526,7 +519,7 @@ namespace VelreVo
             if (prms.leaveType.CompareTo("") == 0) { throw new TTValueMissingException("leaveType"); }
             if (prms.leaveMethod.CompareTo("") == 0) { throw new TTValueMissingException("leaveMethod"); }
 
-            StringBuilder _parameters = new StringBuilder(CallType + TTStorageHelper.GetFromStorage("server") + "/ttbookleave?empid=" + TTStorageHelper.empID + "&actid=" + prms.leaveType + "&fromdate=" + _from + "&todate=" + _to + "&method=" + prms.leaveMethod + "&info=" + Uri.EscapeDataString(prms.info) + "&option=" + option + "");
+            StringBuilder _parameters = new StringBuilder(CallType + TTStorageHelper.GetFromStorage("server") + "/ttbookleave?empid=" + TTStorageHelper.empID + "&actid=" + prms.leaveType + "&fromdate=" + _from + "&todate=" + _to + "&method=" + prms.leaveMethod + "&info=" + Uri.EscapeDataString(prms.info) + "&option=" + option);
             // Methods "2" and "3" may send a weekday mask. The mask is optional.
             if (prms.leaveMethod.CompareTo("2") == 0 || prms.leaveMethod.CompareTo("3") == 0) 
             {
@@ -569,14 +562,11 @@ namespace VelreVo
             {
                 if (prms.methodBalance.CompareTo("") != 0)
                 {
-                    {
-                        _parameters.Append("&balanceids=" + prms.methodBalance); 
-                    }
+                    _parameters.Append("&balanceids=" + prms.methodBalance); 
                 }
                 else
                 {
-                    TTValueMissingException e = new TTValueMissingException("methodBalance");
-                    throw e;
+                    throw new TTValueMissingException("methodBalance");
                 }
             }
             // BalanceType 4 ignores methodBalance. It sends the ids of all rules in callResult,
@@ -585,17 +575,14 @@ namespace VelreVo
             {
                 StringBuilder _tempId = new StringBuilder();
                 foreach (TTLeaveBalanceRule _rule in prms.callResult.rules) { _tempId.Append(_rule.Id + ","); }
-                {
-                    string _output = _tempId.ToString();
-                    _output = _output.Remove(_output.LastIndexOf(','), 1);
-                    _parameters.Append("&balanceids=" + _output);
-                }
+                string _output = _tempId.ToString();
+                _output = _output.Remove(_output.LastIndexOf(','), 1);
+                _parameters.Append("&balanceids=" + _output);
             }
             
             // The reply is deserialized directly into TTLeaveRequestCallResult.
             string _jsonResponse = TTHttpHelper.MakeLogonHttpRequest(_parameters.ToString());
-            TTLeaveRequestCallResult _r = JsonConvert.DeserializeObject<TTLeaveRequestCallResult>(_jsonResponse);
-            return _r;
+            return JsonConvert.DeserializeObject<TTLeaveRequestCallResult>(_jsonResponse);
         }
 
         /// <summary>
@@ -617,9 +604,7 @@ namespace VelreVo
             long _l2 = TTDateHelper.DateTimeToMilis(_d2);
 
             string _jsonResponse = TTHttpHelper.MakeLogonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetbookinglist?empid=" + TTStorageHelper.empID + "&fromdate=" + _l1 + "&todate=" + _l2);
-            TTGetBookingListResult _r = JsonConvert.DeserializeObject<TTGetBookingListResult>(_jsonResponse);
-
-            return _r;
+            return JsonConvert.DeserializeObject<TTGetBookingListResult>(_jsonResponse);
         }
 
         /// <summary>
@@ -633,8 +618,7 @@ namespace VelreVo
         /// </returns>
         public static JsonObject GetWeekStatusCall(int weekId)
         {
-            JsonObject _jsonResponse = TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetweekstatus?weekid=" + weekId + "&empid=" + TTStorageHelper.empID);
-            return _jsonResponse;
+            return TTHttpHelper.MakeJsonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetweekstatus?weekid=" + weekId + "&empid=" + TTStorageHelper.empID);
         }
 
         /// <summary>
@@ -668,8 +652,7 @@ namespace VelreVo
         {
             // Only the booking's BookID is taken from _b.
             string _jsonResponse = TTHttpHelper.MakeLogonHttpRequest(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetbookingdetails?&weekid=" + weekId + "&bookid=" + _b.BookID);
-            TTGetBookDetails _r = JsonConvert.DeserializeObject<TTGetBookDetails>(_jsonResponse);
-            return _r;
+            return JsonConvert.DeserializeObject<TTGetBookDetails>(_jsonResponse);
         }
 
         /// <summary>
@@ -695,9 +678,7 @@ namespace VelreVo
                 StringBuilder _parameters = new StringBuilder(CallType + TTStorageHelper.GetFromStorage("server") + "/ttgetbalancelist?empid=" + TTStorageHelper.empID + "&actid=" + prms.leaveType + "&date=" + _l1); 
 
                 string _jsonResponse = TTHttpHelper.MakeLogonHttpRequest(_parameters.ToString());
-                TTLeaveBalanceCallResult _r = JsonConvert.DeserializeObject<TTLeaveBalanceCallResult>(_jsonResponse);
-
-                return _r;
+                return JsonConvert.DeserializeObject<TTLeaveBalanceCallResult>(_jsonResponse);
             }
             else
             {
