@@ -43,7 +43,7 @@ namespace VelreVo
 			if (TTStorageHelper.authorizePersonAppoint)
 			{
 				TTAdapterData data = new TTAdapterData { Label = TTLocaleHelper.getLocaleBase("myAppointment_Label"), Row = row, Margin = 12,
-						Clicked = new OnClick((Object param0, EventArgs param1) => {
+						Clicked = new OnClick((Object sender, EventArgs e) => {
 							// An empty parameter object, whose empIDList is left unset, tells the
 							// list screen to show the user's own appointments.
 							Intent i = new Intent (this.BaseContext, typeof(TTAppointmentListScreen ));							
@@ -67,7 +67,7 @@ namespace VelreVo
 			if(TTStorageHelper.authorizeOtherAppoint){
 				TTAdapterData data = new TTAdapterData{
 						Label = TTLocaleHelper.getLocaleBase("otherEmp_Label"), Row = row,
-						Clicked = new OnClick((Object param0, EventArgs param1) => {
+						Clicked = new OnClick((Object sender, EventArgs e) => {
 							// Colleague selection goes through a separate screen, which supplies
 							// the employee list.
 							Intent i = new Intent(this.BaseContext, typeof(TTMultiEmpScreen));

@@ -102,7 +102,7 @@ namespace VelreVo
                 SetBottomBarVisible(false);
             }
             //activity
-            int hour_tagVisible = 0;
+            int rowCounter = 0;
             List<TTAdapterData> mapList = new List<TTAdapterData>();
             TTAdapterData activity_Row = new TTAdapterData();
             activity_Row.Label = TTLocaleHelper.getLocaleBase("activity_Label");
@@ -134,7 +134,7 @@ namespace VelreVo
                 StartActivity(intent, true);
             });
             mapList.Add(activity_Row);
-            hour_tagVisible++;
+            rowCounter++;
             //project
             TTAdapterData project_Row = new TTAdapterData();
             project_Row.Label = TTLocaleHelper.getLocaleBase("project_Label");
@@ -165,7 +165,7 @@ namespace VelreVo
                 StartActivity(intent, true);
             });
             mapList.Add(project_Row);
-            hour_tagVisible++;
+            rowCounter++;
             //customer
             TTAdapterData cust_Row = new TTAdapterData();
             cust_Row.Label = TTLocaleHelper.getLocaleBase("cust_Label");
@@ -193,13 +193,13 @@ namespace VelreVo
                 StartActivity(intent, true);
             });
             mapList.Add(cust_Row);
-            hour_tagVisible++;
+            rowCounter++;
             //date
             TTAdapterData date_Row = new TTAdapterData();
             date_Row.Label = TTLocaleHelper.getLocaleBase("date_Label");
-            // Each row below takes the running hour_tagVisible count as its row number. The count
+            // Each row below takes the running rowCounter as its row number. The counter
             // goes up once for every row that is added, whether or not the bar above it shows.
-            date_Row.Row = hour_tagVisible;
+            date_Row.Row = rowCounter;
             date_Row.Value = GetValue("date");
             date_Row.Tag = "date";
             date_Row.LongClick = (sender, e) => {
@@ -241,13 +241,13 @@ namespace VelreVo
                 picker.Show();
             });
             mapList.Add(date_Row);
-            hour_tagVisible++;
+            rowCounter++;
             //timing
             if (TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.All || TTStorageHelper.authorizeBookType == TTStorageHelper.TTBookAuthType.Hours)
             {
                 TTAdapterData hours_Row = new TTAdapterData();
                 hours_Row.Label = TTLocaleHelper.getLocaleBase("hours_Label");
-                hours_Row.Row = hour_tagVisible;
+                hours_Row.Row = rowCounter;
                 hours_Row.Value = "";
                 hours_Row.Tag = "hours";
                 hours_Row.Enabled = rowInteractable;
@@ -284,7 +284,7 @@ namespace VelreVo
                     picker.Show();
                 });
                 mapList.Add(hours_Row);
-                hour_tagVisible++;
+                rowCounter++;
 
 
 
@@ -298,7 +298,7 @@ namespace VelreVo
                 timeSwitch = new ToggleButton(this);
                 timeSwitch.Checked = false;
                 timeSwitch.Enabled = !readOnly;
-                timeSwitch.CheckedChange += (object param0, CompoundButton.CheckedChangeEventArgs param1) =>
+                timeSwitch.CheckedChange += (object sender, CompoundButton.CheckedChangeEventArgs e) =>
                 {
                     // This ignores changes the code makes itself from inside TimeOpen. Only a user
                     // tap is forwarded.
@@ -311,14 +311,14 @@ namespace VelreVo
                 {
                     Label = TTLocaleHelper.getLocaleBase("times_Label"),
                     Section = 0,
-                    Row = hour_tagVisible,
+                    Row = rowCounter,
                     Tag = "times",
                     AccessoryView = timeSwitch,
                     Enabled = rowInteractable,
                     BackgroundColor = Color.LightGray
                 };
                 mapList.Add(time_Switch);
-                hour_tagVisible++;
+                rowCounter++;
 
 
                 // fromTime takes the row right after the switch, and toTime the next one. TimeOpen
@@ -327,7 +327,7 @@ namespace VelreVo
                 {
                     Label = TTLocaleHelper.getLocaleBase("fromTime_Label"),
                     Section = 0,
-                    Row = hour_tagVisible,
+                    Row = rowCounter,
                     Tag = "fromTime",
                     Value = "",
                     LongClick = OnLongClick,
@@ -338,7 +338,7 @@ namespace VelreVo
                 {
                     Label = TTLocaleHelper.getLocaleBase("toTime_Label"),
                     Section = 0,
-                    Row = hour_tagVisible + 1,
+                    Row = rowCounter + 1,
                     Tag = "toTime",
                     Value = "",
                     Enabled = rowInteractable,
@@ -356,27 +356,27 @@ namespace VelreVo
                 {
                     Label = TTLocaleHelper.getLocaleBase("fromTime_Label"),
                     Section = 0,
-                    Row = hour_tagVisible,
+                    Row = rowCounter,
                     Tag = "fromTime",
                     Value = "",
                     LongClick = OnLongClick,
                     Enabled = rowInteractable
                 };
                 mapList.Add(fromTime_row);
-                hour_tagVisible++;
+                rowCounter++;
 
                 toTime_row = new TTAdapterData
                 {
                     Label = TTLocaleHelper.getLocaleBase("toTime_Label"),
                     Section = 0,
-                    Row = hour_tagVisible,
+                    Row = rowCounter,
                     Tag = "toTime",
                     Value = "",
                     LongClick = OnLongClick,
                     Enabled = rowInteractable
                 };
                 mapList.Add(toTime_row);
-                hour_tagVisible++;
+                rowCounter++;
             }
 
             if (fromTime_row != null && toTime_row != null)
@@ -441,7 +441,7 @@ namespace VelreVo
             {
                 TTAdapterData factHours_Row = new TTAdapterData();
                 factHours_Row.Label = TTLocaleHelper.getLocaleBase("factHours_Label");
-                factHours_Row.Row = hour_tagVisible;
+                factHours_Row.Row = rowCounter;
                 factHours_Row.Value = "";
                 factHours_Row.Tag = "fact_hours";
                 factHours_Row.LongClick = (sender, e) => {
@@ -474,13 +474,13 @@ namespace VelreVo
                     picker.Show();
                 });
                 mapList.Add(factHours_Row);
-                hour_tagVisible++;
+                rowCounter++;
             }
 
             //info
             TTAdapterData info_Row = new TTAdapterData();
             info_Row.Label = TTLocaleHelper.getLocaleBase("info_Label");
-            info_Row.Row = hour_tagVisible;
+            info_Row.Row = rowCounter;
             info_Row.Value = "";
             info_Row.Tag = "info";
             info_Row.LongClick = (sender, e) => {
@@ -502,7 +502,7 @@ namespace VelreVo
                 StartActivity(intent, true);
             });
             mapList.Add(info_Row);
-            hour_tagVisible++;
+            rowCounter++;
             //setup listView
             bookhour_listview = new TTListView(this);
             RelativeLayout.LayoutParams bookhour_params = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.FillParent);

@@ -26,8 +26,8 @@ namespace VelreVo
 
         public static long TodayMidnightToMilis()
         {
-            DateTime dt_tomorrow=DateTime.Now;
-            DateTime dt_today = new DateTime(dt_tomorrow.Year, DateTime.Now.Month, DateTime.Now.Day, 0, 0, 0, 0);
+            DateTime dt_now=DateTime.Now;
+            DateTime dt_today = new DateTime(dt_now.Year, DateTime.Now.Month, DateTime.Now.Day, 0, 0, 0, 0);
             // Uses 01:00 on 1 Jan 1970 as the base. The result is one hour (3,600,000 ms) less
             // than DateTimeToMilis for the same midnight.
             TimeSpan timeSpan = dt_today - new DateTime(1970, 1, 1, 1, 0, 0, 0);

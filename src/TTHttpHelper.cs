@@ -70,10 +70,10 @@ namespace VelreVo
 
             reader.Close();
             response.Close();
-            string xml = sb.ToString();
-            if (!xml.StartsWith("<h1>"))
+            string json = sb.ToString();
+            if (!json.StartsWith("<h1>"))
             {
-                TTJsonBaseResult baseResult = JsonConvert.DeserializeObject<TTJsonBaseResult>(xml);
+                TTJsonBaseResult baseResult = JsonConvert.DeserializeObject<TTJsonBaseResult>(json);
                 if (baseResult.success == 1)
                 {
                     return sb.ToString();
@@ -174,7 +174,7 @@ namespace VelreVo
 
             if (!json.StartsWith("<h1>"))
             {
-                JsonObject jsObj = TTJsonHelper.jsonToArray(json);
+                JsonObject jsObj = TTJsonHelper.jsonToObject(json);
                 TTJsonBaseResult baseResult = JsonConvert.DeserializeObject<TTJsonBaseResult>(json);
                 if (baseResult.success == 1)
                 {
@@ -218,7 +218,7 @@ namespace VelreVo
 
             if (!json.StartsWith("<h1>"))
             {
-                JsonObject jsObj = TTJsonHelper.jsonToArray(json);
+                JsonObject jsObj = TTJsonHelper.jsonToObject(json);
                 if ((int)jsObj["success"] == 1)
                 {
                     return jsObj;
@@ -265,7 +265,7 @@ namespace VelreVo
                 throw new TTWebServiceException(TTLocaleHelper.getLocaleBase("serviceNotFound_ERROR"));
             }
 
-            JsonObject jsObj = TTJsonHelper.jsonToArray(json);
+            JsonObject jsObj = TTJsonHelper.jsonToObject(json);
             if ((int)jsObj["success"] == 1)
             {
                 return jsObj;
@@ -305,7 +305,7 @@ namespace VelreVo
                 throw new TTWebServiceException("Parse Error");
             }
 
-            JsonObject jsObj = TTJsonHelper.jsonToArray(json);
+            JsonObject jsObj = TTJsonHelper.jsonToObject(json);
             if ((int)jsObj["success"] == 1)
             {
                 return jsObj;

@@ -5,7 +5,7 @@ namespace VelreVo
 {
     public static class TTJsonHelper
     {
-        public static JsonObject jsonToArray(string json)
+        public static JsonObject jsonToObject(string json)
         {
             return (JsonObject)JsonValue.Load(new StringReader(json));
         }

@@ -39,11 +39,11 @@ namespace VelreVo
             base.OnCreate (savedInstanceState);
 			
 			this.SetTitle(TTLocaleHelper.getLocaleBase ("leave_Label"));
-			AddButtonToBottomBar(new TTBarButton(this,TTLocaleHelper.getLocaleBase("leaveReqConfirm_Label"),delegate(Object param0,EventArgs param1) {
+			AddButtonToBottomBar(new TTBarButton(this,TTLocaleHelper.getLocaleBase("leaveReqConfirm_Label"),delegate(Object sender,EventArgs e) {
 				requestLeave();
 			}));
 			
-			AddButtonToBottomBar(new TTBarButton(this,TTLocaleHelper.getLocaleBase("cancel_Label"),delegate(Object param0,EventArgs param1) {
+			AddButtonToBottomBar(new TTBarButton(this,TTLocaleHelper.getLocaleBase("cancel_Label"),delegate(Object sender,EventArgs e) {
 				Finish();
 			}));
 			
@@ -81,7 +81,7 @@ namespace VelreVo
 			leaveType_Row.Section = 0;
 			leaveType_Row.Row = incre + 1;
 			leaveType_Row.Tag = "leavetype";
-			leaveType_Row.Clicked = delegate(object param0,EventArgs args0) {
+			leaveType_Row.Clicked = delegate(object sender,EventArgs e) {
 				
 				TTListHelperParameters parameters = new TTListHelperParameters(leaveType_Row.Label,ListType.Leave,true,new TTListHelperScreen.OnSelected(putSetting),false,false,null,null,null);
 				
@@ -100,7 +100,7 @@ namespace VelreVo
 			leaveMethod_Row.Section = 0;
 			leaveMethod_Row.Row = incre + 1;
 			leaveMethod_Row.Tag = "leavemethod";
-			leaveMethod_Row.Clicked = delegate(object param0,EventArgs args0) {
+			leaveMethod_Row.Clicked = delegate(object sender,EventArgs e) {
 				
 				TTListHelperParameters parameters = new TTListHelperParameters(leaveMethod_Row.Label,ListType.LeaveMethod,true,new TTListHelperScreen.OnSelected(putSetting),false,false,null,null,null);
 				
@@ -119,7 +119,7 @@ namespace VelreVo
 			leaveFrom_Row.Section = 0;
 			leaveFrom_Row.Row = incre + 1;
 			leaveFrom_Row.Tag = "fromDate";
-			leaveFrom_Row.Clicked = delegate(object param0,EventArgs param1) {
+			leaveFrom_Row.Clicked = delegate(object clickSender,EventArgs clickArgs) {
 				
 				// The date pickers parse whatever presetData or putSetting stored, so the
 				// "fromDate" and "toDate" keys must exist and hold parsable short dates before
@@ -151,7 +151,7 @@ namespace VelreVo
 			leaveTo_Row.Section = 0;
 			leaveTo_Row.Row = incre + 1;
 			leaveTo_Row.Tag = "toDate";
-			leaveTo_Row.Clicked = delegate(object param0,EventArgs param1) {
+			leaveTo_Row.Clicked = delegate(object clickSender,EventArgs clickArgs) {
 				
 				DateTime day = DateTime.Parse(values["toDate"]);
 				
@@ -181,9 +181,9 @@ namespace VelreVo
 			methodBalance_row.Section = 0;
 			methodBalance_row.Row = incre + 1;
 			methodBalance_row.Tag = "methodBalance";
-			methodBalance_row.Clicked = delegate(object param0, EventArgs param1) {
+			methodBalance_row.Clicked = delegate(object sender, EventArgs e) {
 				
-				TTSortableListArgs args0 = new TTSortableListArgs(){
+				TTSortableListArgs listArgs = new TTSortableListArgs(){
 					title = methodBalance_row.Label,
 					setting = methodBalance_row.Tag,
 					selected = new TTSortableListHelper.OnSelected(putSetting),
@@ -191,7 +191,7 @@ namespace VelreVo
 					preText = values["methodBalance"]
 				};
 				
-				TTActivityParameterHolder.Parameter = args0;
+				TTActivityParameterHolder.Parameter = listArgs;
 				
 				Intent settingPicker = new Intent(this, typeof(TTSortableListHelper));
 				
@@ -206,7 +206,7 @@ namespace VelreVo
 			methodPercent_row.Section = 0;
 			methodPercent_row.Row = incre + 1;
 			methodPercent_row.Tag = "methodPercent";
-			methodPercent_row.Clicked = delegate(object param0,EventArgs args0) {
+			methodPercent_row.Clicked = delegate(object sender,EventArgs e) {
 				
 				TTActivityParameterHolder.Parameter = new TTSettingHelperParameters{
 					settingType = SettingType.NumeralText,
@@ -229,7 +229,7 @@ namespace VelreVo
 			methodDays_row.Section = 0;
 			methodDays_row.Row = incre + 1;
 			methodDays_row.Tag = "methodDays";
-			methodDays_row.Clicked = delegate(object param0,EventArgs args0) {
+			methodDays_row.Clicked = delegate(object sender,EventArgs e) {
 				
 				TTActivityParameterHolder.Parameter = new TTSettingHelperParameters{
 					settingType = SettingType.DaysOfWeek,
@@ -255,7 +255,7 @@ namespace VelreVo
 			// hours row together with the time rows.
 			methodFrom_row.Row = methodDays_row.Row + 1;
 			methodFrom_row.Tag = "methodFrom";
-			methodFrom_row.Clicked = delegate(object param0,EventArgs param1) {
+			methodFrom_row.Clicked = delegate(object clickSender,EventArgs clickArgs) {
 				
 				DateTime day;
 				
@@ -290,7 +290,7 @@ namespace VelreVo
 			methodTo_row.Section = 0;
 			methodTo_row.Row = methodDays_row.Row + 2;
 			methodTo_row.Tag = "methodTo";
-			methodTo_row.Clicked = delegate(object param0, EventArgs param1) {
+			methodTo_row.Clicked = delegate(object clickSender, EventArgs clickArgs) {
 				DateTime day;
 				
 				if(values[methodTo_row.Tag].CompareTo("") != 0) {
@@ -322,7 +322,7 @@ namespace VelreVo
 			methodHours_row.Section = 0;
 			methodHours_row.Row = methodDays_row.Row + 1;
 			methodHours_row.Tag = "methodHours";
-			methodHours_row.Clicked = delegate(object param0, EventArgs param1) {
+			methodHours_row.Clicked = delegate(object clickSender, EventArgs clickArgs) {
 				
 				DateTime day;
 				
@@ -384,7 +384,7 @@ namespace VelreVo
 			leaveInfo_Row.Section = 0;
 			leaveInfo_Row.Row = incre + 1;
 			leaveInfo_Row.Tag = "info";
-			leaveInfo_Row.Clicked = delegate(object param0,EventArgs args0) {
+			leaveInfo_Row.Clicked = delegate(object sender,EventArgs e) {
 				
 				TTActivityParameterHolder.Parameter = new TTSettingHelperParameters{
 					settingType = SettingType.BigText,
@@ -817,7 +817,7 @@ namespace VelreVo
 						RunOnUiThread(delegate() {
 							AlertDialog.Builder builder = new AlertDialog.Builder(this);
 							builder.SetMessage(TTLocaleHelper.getLocaleBase("leaveEmailSend_CONFIRM"));
-							builder.SetPositiveButton (TTLocaleHelper.getLocaleBase ("yes_Label"), delegate(object param0, DialogClickEventArgs param1) {
+							builder.SetPositiveButton (TTLocaleHelper.getLocaleBase ("yes_Label"), delegate(object d, DialogClickEventArgs ev) {
 								TTMessageHelper.popSimpleToast(TTLocaleHelper.getLocaleBase ("leaveReqToast_SUCCESS"));
 								
 								Handler mHandler = new Handler();
@@ -837,7 +837,7 @@ namespace VelreVo
 								
 								Finish();
 							});
-							builder.SetNegativeButton (TTLocaleHelper.getLocaleBase ("no_Label"), delegate(object param0, DialogClickEventArgs param1) {
+							builder.SetNegativeButton (TTLocaleHelper.getLocaleBase ("no_Label"), delegate(object d, DialogClickEventArgs ev) {
 								TTMessageHelper.popSimpleToast (TTLocaleHelper.getLocaleBase ("leaveReqToast_SUCCESS"));
 								Finish();	
 							});

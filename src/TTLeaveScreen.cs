@@ -45,7 +45,7 @@ namespace VelreVo
 				Section = 0,
 				Row = ++row,
 				Margin = 12,
-				Clicked = new OnClick((Object param0, EventArgs param1) => {
+				Clicked = new OnClick((Object sender, EventArgs e) => {
 						// No parameter is placed in the holder before starting the request screen.
 						Intent i = new Intent(this, typeof(TTLeaveRequestScreen));
 						this.StartActivity(i, slideIn: true);

@@ -751,12 +751,12 @@ namespace VelreVo
 
                         for (int i = 0; i < contacts.Count; i++)
                         {
-                            JsonObject test = (JsonObject)contacts[i];
+                            JsonObject contact = (JsonObject)contacts[i];
 
                             TTAdapterData contactName = new TTAdapterData()
                             {
                                 Label = TTLocaleHelper.getLocaleBase("custDetailName_Label"),
-                                Value = (string)test["contactnaam"],
+                                Value = (string)contact["contactnaam"],
                                 Section = sectionCount + i,
                                 Row = 0
                             };
@@ -764,31 +764,31 @@ namespace VelreVo
                             data_List.Add(contactName);
                             // Keys are numbered per contact, such as "contact0name" or
                             // "contact1mail", so they stay unique.
-                            values.Add("contact" + i + "name", (string)test["contactnaam"]);
+                            values.Add("contact" + i + "name", (string)contact["contactnaam"]);
 
                             TTAdapterData contactPhone = new TTAdapterData()
                             {
                                 Label = TTLocaleHelper.getLocaleBase("custDetailPhone_Label"),
-                                Value = (string)test["contacttelefoon"],
+                                Value = (string)contact["contacttelefoon"],
                                 Section = sectionCount + i,
                                 Row = 1,
                                 ValueMatchOptions = MatchOptions.PhoneNumbers
                             };
 
                             data_List.Add(contactPhone);
-                            values.Add("contact" + i + "phone", (string)test["contacttelefoon"]);
+                            values.Add("contact" + i + "phone", (string)contact["contacttelefoon"]);
 
                             TTAdapterData contactMail = new TTAdapterData()
                             {
                                 Label = TTLocaleHelper.getLocaleBase("custDetailMail_Label"),
-                                Value = (string)test["contactmail"],
+                                Value = (string)contact["contactmail"],
                                 Section = sectionCount + i,
                                 Row = 2,
                                 ValueMatchOptions = MatchOptions.EmailAddresses
                             };
 
                             data_List.Add(contactMail);
-                            values.Add("contact" + i + "mail", (string)test["contactmail"]);
+                            values.Add("contact" + i + "mail", (string)contact["contactmail"]);
                         }
                     }
                 }
