@@ -123,13 +123,13 @@ namespace VelreVo
                 case DayOfWeek.Monday:
                     return TTLocaleHelper.getLocaleBase("monday_short");
                 case DayOfWeek.Tuesday:
-                    return TTLocaleHelper.getLocaleBase("tuesday_short"); ;
+                    return TTLocaleHelper.getLocaleBase("tuesday_short");
                 case DayOfWeek.Wednesday:
-                    return TTLocaleHelper.getLocaleBase("wednesday_short"); ;
+                    return TTLocaleHelper.getLocaleBase("wednesday_short");
                 case DayOfWeek.Thursday:
-                    return TTLocaleHelper.getLocaleBase("thursday_short"); ;
+                    return TTLocaleHelper.getLocaleBase("thursday_short");
                 case DayOfWeek.Friday:
-                    return TTLocaleHelper.getLocaleBase("friday_short"); ;
+                    return TTLocaleHelper.getLocaleBase("friday_short");
                 case DayOfWeek.Saturday:
                     return TTLocaleHelper.getLocaleBase("saturday_short");
                 case DayOfWeek.Sunday:
@@ -146,13 +146,13 @@ namespace VelreVo
                 case DayOfWeek.Monday:
                     return TTLocaleHelper.getLocaleBase("monday");
                 case DayOfWeek.Tuesday:
-                    return TTLocaleHelper.getLocaleBase("tuesday"); ;
+                    return TTLocaleHelper.getLocaleBase("tuesday");
                 case DayOfWeek.Wednesday:
-                    return TTLocaleHelper.getLocaleBase("wednesday"); ;
+                    return TTLocaleHelper.getLocaleBase("wednesday");
                 case DayOfWeek.Thursday:
-                    return TTLocaleHelper.getLocaleBase("thursday"); ;
+                    return TTLocaleHelper.getLocaleBase("thursday");
                 case DayOfWeek.Friday:
-                    return TTLocaleHelper.getLocaleBase("friday"); ;
+                    return TTLocaleHelper.getLocaleBase("friday");
                 case DayOfWeek.Saturday:
                     return TTLocaleHelper.getLocaleBase("saturday");
                 case DayOfWeek.Sunday:
