@@ -506,7 +506,7 @@ namespace VelreVo
             //setup listView
             bookhour_listview = new TTListView(this);
             RelativeLayout.LayoutParams bookhour_params = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.FillParent, ViewGroup.LayoutParams.FillParent);
-            bookhour_params.AddRule(LayoutRules.CenterInParent, -1);
+            bookhour_params.AddRule(LayoutRules.CenterInParent, RelativeLayout.True);
             bookhour_listview.LayoutParameters = bookhour_params;
             TTListAdapter bookhourData = new TTListAdapter(this, mapList, Resource.Layout.customListItem, null);
             bookhour_listview.Adapter = bookhourData;

@@ -231,8 +231,7 @@ namespace VelreVo
             /* Create listview */
             this.setting_listview = new TTListView(this);
             var setting_layoutparam = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.FillParent, RelativeLayout.LayoutParams.FillParent);
-            // The value -1 stands for the rule being true when the rule takes no anchor view.
-            setting_layoutparam.AddRule(LayoutRules.CenterInParent, -1);
+            setting_layoutparam.AddRule(LayoutRules.CenterInParent, RelativeLayout.True);
             this.setting_listview.LayoutParameters = setting_layoutparam;
            
             /* Create list of sections, to describe the 'layout' of the listview.*/

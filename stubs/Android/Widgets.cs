@@ -139,6 +139,9 @@ namespace Android.Widget
 
     public class RelativeLayout : ViewGroup
     {
+        /// <summary>The subject of a rule that takes no anchor view.</summary>
+        public const int True = -1;
+
         public RelativeLayout(Context context) : base(context) { }
 
         internal override ViewGroup.LayoutParams NewLayoutParams(int width, int height) => new LayoutParams(width, height);
